@@ -1,0 +1,64 @@
+using game;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace Interactable
+{
+    /// <summary>
+    /// Builds the path from the parts under "PartsHolder" and places rail objects onto the nearest
+    /// parts.
+    /// </summary>
+    public class Railroad : BaseRailroad
+    {
+        private RailObject DefaultRailObject;
+
+        public void OnLevelStart(RailObject[] railObjects)
+        {
+            DefaultRailObject = GetComponentInChildren<RailObject>();
+            Transform prh = transform.Find("PartsHolder");
+            path.AddRange(prh.GetComponentsInChildren<RailPart>());
+            for (int j = 0; j < path.Count; j++)
+            {
+                // Every part first gets the default object, which placed objects then replace when
+                // they are closer.
+                path[j].AttachObject(DefaultRailObject);
+            }
+
+            foreach (RailObject railObject in railObjects)
+            {
+                int index = FindNiarestPointIndex(railObject.transform.position, path);
+
+                if (index >= 0)
+                {
+                    // Covers the parts starting one after index minus half the count. For example,
+                    // index 10 and a count of 3 cover parts 10 to 12.
+                    int startPathNum = index - railObject.ConnectedRailPartConut / 2;
+                    int endPathNum = startPathNum + railObject.ConnectedRailPartConut;
+
+                    // Objects placed at or beyond the end attach only to the last part.
+                    if (startPathNum >= path.Count - 1)
+                    {
+                        path[path.Count - 1].AttachObject(railObject);
+                    }
+                    else
+                    {
+                        for (int i = startPathNum + 1; i <= endPathNum; i++)
+                        {
+                            path[i].AttachObject(railObject);
+                        }
+                    }
+                }
+            }
+            ResourseType s = ResourseType.Empty;
+            foreach (RailStation rs in FindObjectsOfType<RailStation>())
+            {
+                if (FindNiarestPointIndex(rs.transform.position, path) >= 0)
+                {
+                    s |= rs.GetResourseType();
+                }
+            }
+            GetComponentInChildren<SubRailroad>()?.OnLevelStart(path);
+        }
+    }
+}
