@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using TMPro;
 using DG.Tweening;
 
 using UnityEngine.SceneManagement;

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using game;
 using System.Collections;
-using TMPro;
 using UnityEngine;
 
 namespace Interactable

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static EventHand;
 
 namespace Interactable
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using game;
-using UnityEngine.Assertions;
-using TMPro;
 
 namespace Interactable
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using game;
 using UnityEngine;
-using static EventHand;
 
 namespace Interactable
 {

@@ -1,6 +1,5 @@
 using game;
 using UnityEngine;
-using static EventHand;
 
 namespace Interactable
 {

@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using WA1_Event;
-using static game.Bubble;
 
 namespace Interactable
 {
