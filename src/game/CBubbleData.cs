@@ -15,6 +15,7 @@ namespace game
         E_WIZARD = 2,
         E_COMANDER = 3,
         E_TIME = 4,
+        E_COOK = 5,
     }
 
     /// <summary>

@@ -154,7 +154,7 @@ namespace game
 		}
 
 		//----------------
-		public void AddProgress(ResourceList resList, bool isAddHiden)
+		public void AddProgress(ResourceList resList, bool isAddHiden = false)
 		{
 			foreach (var s in resList)
 			{

@@ -1,0 +1,9 @@
+using UnityEngine.Events;
+
+namespace Interactable
+{
+    [System.Serializable]
+    public class UnityEventTrain : UnityEvent<Train>
+    {
+    }
+}
