@@ -221,7 +221,7 @@ namespace Example
 		static void BuildTimer(GameObject panel)
 		{
 			var timer = panel.AddComponent<CLevelTiming>();
-			panel.AddComponent<AnimationHelper>();
+			panel.AddComponent<AnimationHelper>().clips = new AudioClip[1];
 			timer.medalImages = new Image[3];
 			timer.medalAnimator = new Animator[3];
 			for (int i = 0; i < 3; i++)
@@ -233,7 +233,7 @@ namespace Example
 			timer.freezeImage = Ui("freeze", panel).AddComponent<Image>();
 		}
 
-		static void BuildResultPanel(GameObject panel)
+		public static void BuildResultPanel(GameObject panel)
 		{
 			panel.AddComponent<Panel>();
 			var result = panel.AddComponent<CLevelResult>();
