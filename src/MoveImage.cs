@@ -44,9 +44,7 @@ public class MoveImage : MonoBehaviour//for scroll parallelx
     {
         if (direction.sqrMagnitude > 0) 
         {
-            // Speed gets more negative every frame, so scrolling runs against the set direction
-            // and speeds up without bound. The cap of 100 never applies.
-            speed -= 10;
+            speed += 10;
             speed = Mathf.Min(speed, 100);
             selfScroll.velocity = speed * direction;
         }
