@@ -94,7 +94,7 @@ namespace Interactable
             // Replays the saved upgrade level by paying for and advancing each stage.
             for (int i = 0; i < curentState; i++)
             {
-                if (CLevelController.Instance.PayPrice(self.stateController.CurrentState.Price.Resources))
+                if (!CLevelController.Instance.PayPrice(self.stateController.CurrentState.Price.Resources))
                     Debug.Log("Not enoth stars " + self.name);
                 self.StageProgress(1);
             }

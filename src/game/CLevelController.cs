@@ -104,6 +104,8 @@ namespace game
 			// После тальнейшие маневры с ресурсами игнорируем( дает дополнительные очки)
 
 			AddAllObjects();
+			foreach (SkillType skill in Enum.GetValues(typeof(SkillType)))
+				if (ProfileManager.GetProperty(skill.ToString()) > 0) CSkillController.ActivateSkill(skill);
 
 			objectivesController.LevelStart(LevelObjectsList);
 
