@@ -17,7 +17,7 @@ namespace Example
 	{
 		public const string Name = "Level1";
 
-		public static Sprite Gold, Wood, Food;
+		public static Sprite Food, Metal, Wood, Gold;
 		public static InteractableObject Castle, Sawmill;
 		public static CUnit[] Units;
 
@@ -28,11 +28,13 @@ namespace Example
 
 		public static void Build()
 		{
-			Gold = Resource("gold_res");
-			Wood = Resource("wood_res");
 			Food = Resource("food_res");
+			Metal = Resource("metal_res");
+			Wood = Resource("wood_res");
+			Gold = Resource("gold_res");
 			var resources = ScriptableObject.CreateInstance<RequiredResourcesList>();
-			resources.baseResources = new[] { Gold, Wood, Food };
+			// In the game's order, which the skills index.
+			resources.baseResources = new[] { Food, Metal, Wood, Gold };
 			Engine.RegisterAsset("RequiredResourcesList", resources);
 
 			var camera = new GameObject("Main Camera").AddComponent<Camera>();
@@ -91,7 +93,7 @@ namespace Example
 			BuildResultPanel(Ui("ResultPanel", level));
 
 			var config = new GameObject("LevelConfig").AddComponent<CLevelConfig>();
-			config.start_resorce = new ResourceList(new[] { 30 });
+			config.start_resorce = new ResourceList(Gold, 30);
 			config.objectives = new List<Objective>
 			{
 				new Objective { inventoryName = Wood, needCount = 15 },

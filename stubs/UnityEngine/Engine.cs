@@ -2,7 +2,7 @@
 //
 // Host API:
 //   Engine.Reset()                                  destroy everything, forget scenes, assets, builders, input, coroutines, tweens; time 0
-//   Engine.Frame(float step = 0.02f)                one frame: mouse messages, Start, Update, tweens, coroutines, LateUpdate,
+//   Engine.Frame(float step = 0.02f)                one frame: Start, mouse messages, Update, tweens, coroutines, LateUpdate,
 //                                                   end-of-frame waits, pending Destroy, pending LoadScene; then Time advances
 //   Engine.Run(float seconds, float step = 0.02f)   frames until that much unscaled time has passed
 //   Engine.RegisterScene(string name, Action build) the builder SceneManager.LoadScene(name) runs (stands for the scene file)
@@ -84,7 +84,6 @@ namespace UnityEngine
             Time.deltaTime = step * Time.timeScale;
             Time.unscaledDeltaTime = step;
             Input.BeginFrame();
-            Input.SendMouseMessages();
 
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
@@ -93,6 +92,7 @@ namespace UnityEngine
                 object r = Messages.Send(b, "Start");
                 if (r is System.Collections.IEnumerator && b.isActiveAndEnabled) b.StartCoroutine((System.Collections.IEnumerator)r);
             }
+            Input.SendMouseMessages();
             CallStarted("Update");
             if (OnFrameUpdate != null) OnFrameUpdate();
             Coroutines.Resume();

@@ -19,7 +19,7 @@ namespace Program.Tests
 			foreach (var skill in new[] { SkillType.bonus_worker, SkillType.bonus_wood, SkillType.bonus_speed })
 				ProfileManager.SetProperty(skill.ToString(), 1);
 			// The game's base resource order: food, metal, wood.
-			StartLevel(() => RequiredResourcesList.Get().baseResources = new[] { LevelScene.Food, LevelScene.Gold, LevelScene.Wood });
+			StartLevel();
 
 			Assert.Equal(699, LevelScene.Castle.CurrentState.Price.Resources[LevelScene.Gold]);
 			Assert.All(LevelScene.Units, u => Assert.Equal(4.8f, u.speed, 3));
