@@ -62,8 +62,8 @@ namespace Program.Tests
 			var train = Sprite.Create(new Texture2D(1, 1, TextureFormat.ARGB32, false), new Rect(0, 0, 1, 1), Vector2.zero, 100);
 			train.name = "train_load_objective";
 			CLevelController.Instance.AddHiddenResources(new ResourceList(train, 2));
-			CLevelController.Instance.AddResource(new ResourceList(LevelScene.Wood, 15));
-			Engine.Run(3.5f);
+			Click(LevelScene.Sawmill.transform.position);
+			Engine.Run(14f, 0.05f);
 			Assert.Equal(15, ProfileManager.GetProperty("ach_wood"));
 			Assert.Equal(2, ProfileManager.GetProperty("ach_road_1"));
 			Assert.Equal(0, ProfileManager.GetProperty("ach_gold"));
