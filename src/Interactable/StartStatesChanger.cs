@@ -36,7 +36,7 @@ namespace Interactable
             // Shifts every later level up by the number of repair stages, so the limiter and
             // bubble offsets are moved to match.
             Home.GetComponent<StateController>().GetStates.InsertRange(0, States);
-            Home.GetComponent<UpgradeLimiter>().BaseLevelCount = States.Count;
+            Home.GetComponent<UpgradeLimiter>().BaseLevelCount += States.Count;
             AddZeroToStart(States.Count, Home.GetComponent<GiveHomeResourcesBubble>());
             GetLastUnityEvent().AddListener(OnStartStatesEnd.Invoke);
             if (SmallIcon && BigIcon)
@@ -48,10 +48,9 @@ namespace Interactable
             if (bubble == null)
                 return;
 
-            // Puts zero income in front for the repair stages. Union also drops repeated values,
-            // so arrays holding the same value twice get shorter.
-            bubble.Values = Enumerable.Range(1, count).Select(_ => 0).Union(bubble.Values).ToArray();
-            bubble.Mail = Enumerable.Range(1, count).Select(_ => 0).Union(bubble.Mail).ToArray();
+            // Puts zero income in front for the repair stages.
+            bubble.Values = Enumerable.Range(1, count).Select(_ => 0).Concat(bubble.Values).ToArray();
+            bubble.Mail = Enumerable.Range(1, count).Select(_ => 0).Concat(bubble.Mail).ToArray();
         }
 
         public new void Start()
