@@ -90,7 +90,7 @@ namespace Interactable
 
             info.isAllTrue &= isTrue;
 
-            if(isTrue)
+            if(!isTrue)
                 OnObjectUnreachable();
         }
 

@@ -157,6 +157,8 @@ namespace UnityEngine
 
         // Host API: the hash of the state last given to Play (0 if none).
         public int playedStateHash { get; private set; }
+        // Host API: the normalized time last given to Play.
+        public float playedNormalizedTime { get; private set; }
 
         public static int StringToHash(string name)
         {
@@ -190,7 +192,7 @@ namespace UnityEngine
 
         public void Play(string stateName) { playedStateHash = StringToHash(stateName); }
         public void Play(int stateNameHash) { playedStateHash = stateNameHash; }
-        public void Play(int stateNameHash, int layer, float normalizedTime) { playedStateHash = stateNameHash; }
+        public void Play(int stateNameHash, int layer, float normalizedTime) { playedStateHash = stateNameHash; playedNormalizedTime = normalizedTime; }
 
         public void Update(float deltaTime)
         {

@@ -11,7 +11,7 @@
 //   Engine.Errors                                   exceptions thrown by messages and coroutines (logged, then the frame goes on)
 //   Engine.OnFrameUpdate, Engine.OnReset            hooks for DOTween (called right after Update / on Reset)
 //   Input.SetMousePosition, Input.SetMouseButton, Input.SetKey; Application.persistentDataPath setter;
-//   Animator.IsTriggerSet, Animator.playedStateHash; AnimationClip.AddKey; ScriptableObject.CreateInstance.
+//   Animator.IsTriggerSet, Animator.playedStateHash, playedNormalizedTime; AnimationClip.AddKey; ScriptableObject.CreateInstance.
 // While a builder runs, Awake/OnEnable of what it makes wait until it returns (then in creation order). A prefab is an
 // object under an inactive holder: it never wakes; Instantiate gives an active clone named name + "(Clone)".
 // Reset runs OnDisable/OnDestroy of the live objects first (like leaving play mode); SceneManager.sceneLoaded keeps
