@@ -197,6 +197,7 @@ namespace Example
 		static void BuildObjectives(GameObject panel)
 		{
 			var objectives = panel.AddComponent<CObjectivesController>();
+			objectives.objectives = new List<Objective>();
 			objectives.objectives_text = new List<Text>();
 			Ui("level_number_text", panel).AddComponent<Text>();
 			for (int i = 0; i < 2; i++)

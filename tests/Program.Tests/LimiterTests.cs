@@ -106,9 +106,7 @@ namespace Program.Tests
 			StartLevel(() =>
 			{
 				GameObject.Find("LevelConfig").GetComponent<CLevelConfig>().upgradeCounts[0] = 1;
-				// Unity gives a serialized list an empty value; "d" ends a stage before the objectives start.
-				GameObject.Find("Objectives").GetComponent<CObjectivesController>().objectives = new System.Collections.Generic.List<Objective>();
-				var top = S("top", 1, new ResourceList(new[] { 4, 5 }));
+				var top = S("top", 1, new ResourceList(new[] { 0, 0, 5, 4 }));
 				cut = Obj<WorkerController>("a", -2, 3, null, S("s0", 1), S("s1", 1), S("s2", 1));
 				Add<UpgradeLimiter>(cut, ("FinalState", top));
 				merged = Obj<WorkerController>("b", 1, 3, null, S("s0", 1, new ResourceList(Wood, 2)), S("s1", 1));
@@ -174,7 +172,7 @@ namespace Program.Tests
 			var icons = Child(home, "icons").AddComponent<IconController>();
 			icons.SmallIcon = Child(icons, "small").AddComponent<SpriteRenderer>();
 			icons.BigIcon = Child(icons, "big").AddComponent<SpriteRenderer>();
-			generator = Obj<BuildingWorkerController>("resourse_generator", -2, 6, home.transform, S("gen", 1, new ResourceList(new[] { -3, 2 })));
+			generator = Obj<BuildingWorkerController>("resourse_generator", -2, 6, home.transform, S("gen", 1, new ResourceList(new[] { 0, 0, 2, -3 })));
 			Child(generator.mainImage, "WorkerIcon").AddComponent<SpriteRenderer>();
 			var repairs = new[] { S("repair1", 0.2f), S("repair2", 0.2f) }.ToList();
 			Add<StartStatesChanger>(Child(group, "changer").transform, ("States", repairs), ("SmallIcon", Resource("small")), ("BigIcon", Resource("big")));
