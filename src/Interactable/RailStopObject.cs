@@ -22,12 +22,14 @@ namespace Interactable
             // attachment.
             State = E_RAIL_OBJECT_STATE.STOP;
             base.OnStartObject();
-            foreach (var rp in ConnectedRailParts)
-            {
-                rp.TrainMoveOn.AddListener((Train t) => {
-                    ResetTimer();
-                });
-            }
+        }
+
+        internal override void AttachToRail(RailPart railPart)
+        {
+            base.AttachToRail(railPart);
+            railPart.TrainMoveOn.AddListener((Train t) => {
+                ResetTimer();
+            });
         }
 
         private void ResetTimer()

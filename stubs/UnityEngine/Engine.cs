@@ -286,11 +286,11 @@ namespace UnityEngine
     // Unity messages found by name on the object's type (any access level, the most derived declaration).
     internal static class Messages
     {
-        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> cache = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
 
         internal static MethodInfo Find(Type type, string name)
         {
-            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
+            (Type, string) key = (type, name);
             MethodInfo m;
             if (cache.TryGetValue(key, out m)) return m;
             for (Type t = type; t != null && t.Assembly != typeof(Engine).Assembly; t = t.BaseType)
