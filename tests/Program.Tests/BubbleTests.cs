@@ -1,5 +1,6 @@
 using Example;
 using game;
+using Interactable;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -46,16 +47,19 @@ namespace Program.Tests
 		[Fact]
 		public void RefusedClickShowsTheDeficitAtOnce()
 		{
-			StartLevel();
-			Click(new Vector3(-4, 0));
+			StartLevel(() => LevelScene.Sawmill.GetComponent<StateController>().GetStates[0].Price = LevelScene.Cost(LevelScene.Gold, 50));
+			Click(LevelScene.Sawmill.transform.position);
 
 			Assert.Equal(-25, Bubble.position.z);
 			Assert.False(Shown("NeedRow"));
 			Assert.True(Shown("NeedRowDeficit"));
-			Assert.Equal("969", Row("NeedRowDeficit").text);
+			Assert.Equal("20", Row("NeedRowDeficit").text);
+			Engine.Run(1f);
+			Assert.Equal(30, CLevelController.Instance.GetInventoryObjectCount(LevelScene.Gold));
+			Assert.DoesNotContain(LevelScene.Units, u => u.isMoving);
 
-			CLevelController.Instance.AddResource(new ResourceList(LevelScene.Gold, 900));
-			Assert.Equal("69", Row("NeedRowDeficit").text);
+			CLevelController.Instance.AddResource(new ResourceList(LevelScene.Gold, 10));
+			Assert.Equal("10", Row("NeedRowDeficit").text);
 		}
 
 		[Fact]

@@ -61,18 +61,6 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void UnaffordableClickShowsTheDeficitAndPaysNothing()
-		{
-			StartLevel(() => LevelScene.Sawmill.GetComponent<StateController>().GetStates[0].Price = LevelScene.Cost(LevelScene.Gold, 50));
-			Click(LevelScene.Sawmill.transform.position);
-			Engine.Run(1f);
-
-			Assert.Equal(30, CLevelController.Instance.GetInventoryObjectCount(LevelScene.Gold));
-			Assert.DoesNotContain(LevelScene.Units, u => u.isMoving);
-			Assert.True(GameObject.Find("NeedRowDeficit").activeSelf);
-		}
-
-		[Fact]
 		public void ClickNeedingMoreWorkersThanTheLevelHasAlarmsTheCastle()
 		{
 			StartLevel(() =>
