@@ -115,6 +115,27 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void EndLevelDialogWaitsUntilThePauseEnds()
+		{
+			StartLevel(() =>
+			{
+				var info = ScriptableObject.CreateInstance<LevelDialog>();
+				info.dialogKey = "Dialog1_";
+				info.dialogSpeakers.Add("king");
+				GameObject.Find("Level").AddComponent<InGameDialog>().endLevelDialog = info;
+			});
+			Time.timeScale = 0;
+			CLevelController.Instance.SetLevelComplete();
+			Engine.Frame();
+			Assert.Null(GameObject.Find("DialogPanel"));
+
+			Time.timeScale = 1;
+			Engine.Frame();
+			Assert.Equal("Welcome to the valley", GameObject.Find("DialogPanel").transform.Find("right/text").GetComponent<Text>().text);
+			Assert.Equal(0, Time.timeScale);
+		}
+
+		[Fact]
 		public void ResultUnderAMajongTimerShowsThatTimersTimeAndMedal()
 		{
 			Load("Level2", () =>
