@@ -5,13 +5,10 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public delegate void TweenCallback();
-
     public abstract class Tween
     {
         internal bool active = true;
         internal bool playing = true;
-        internal TweenCallback onComplete;
 
         internal abstract void Advance(float dt);
     }
@@ -59,7 +56,6 @@ namespace DG.Tweening
                 setter(endValue);
                 active = false;
                 playing = false;
-                if (onComplete != null) onComplete();
                 return;
             }
             float t = elapsed / duration;
@@ -125,12 +121,7 @@ namespace DG.Tweening
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
-            return DOScale(target, new Vector3(endValue, endValue, endValue), duration);
-        }
-
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-        {
-            return new Tweener(target, () => target.localScale, v => target.localScale = v, endValue, duration, false);
+            return new Tweener(target, () => target.localScale, v => target.localScale = v, new Vector3(endValue, endValue, endValue), duration, false);
         }
     }
 
@@ -140,21 +131,5 @@ namespace DG.Tweening
         public static bool IsActive(this Tween t) { return t != null && t.active; }
 
         public static bool IsPlaying(this Tween t) { return t != null && t.active && t.playing; }
-
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t == null || !t.active) return;
-            if (complete) t.Advance(float.MaxValue);
-            TweenManager.Kill(t);
-        }
-    }
-
-    public static class TweenSettingsExtensions
-    {
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onComplete = action;
-            return t;
-        }
     }
 }

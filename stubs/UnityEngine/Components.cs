@@ -152,7 +152,6 @@ namespace UnityEngine
     {
         Dictionary<int, bool> bools = new Dictionary<int, bool>();
         Dictionary<int, float> floats = new Dictionary<int, float>();
-        Dictionary<int, int> ints = new Dictionary<int, int>();
         HashSet<int> triggers = new HashSet<int>();
 
         // Host API: the hash of the state last given to Play (0 if none).
@@ -178,10 +177,6 @@ namespace UnityEngine
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public void SetFloat(int id, float value) { floats[id] = value; }
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public int GetInteger(int id) { int v; return ints.TryGetValue(id, out v) ? v : 0; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public void SetInteger(int id, int value) { ints[id] = value; }
-        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetTrigger(int id) { triggers.Add(id); }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { triggers.Remove(id); }
@@ -229,9 +224,6 @@ namespace UnityEngine
         public bool isPlaying { get { return playing; } }
 
         public void Play() { playing = true; paused = false; }
-        public void PlayDelayed(float delay) { Play(); }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public void Stop() { playing = false; paused = false; }
 
         public void Pause()

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { calls.Clear(); }
 
-        public int GetListenerCount() { return calls.Count; }
 
         protected void Add(Delegate call) { calls.Add(call); }
 

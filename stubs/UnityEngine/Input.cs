@@ -45,11 +45,8 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return mouse; } }
 
-        public static bool GetMouseButton(int button) { return buttonsNow.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return buttonsNow.Contains(button) && !buttonsBefore.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return !buttonsNow.Contains(button) && buttonsBefore.Contains(button); }
-        public static bool GetKey(KeyCode key) { return keysNow.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keysNow.Contains(key) && !keysBefore.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !keysNow.Contains(key) && keysBefore.Contains(key); }
 
         internal static void Reset()

@@ -115,7 +115,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
     }
 
     public class Scrollbar : Selectable
