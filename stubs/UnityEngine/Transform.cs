@@ -102,7 +102,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return children[index]; }
 
-
         // Children active or not; "a/b" walks down by names.
         public Transform Find(string n)
         {
