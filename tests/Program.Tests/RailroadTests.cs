@@ -28,9 +28,7 @@ namespace Program.Tests
 		{
 			StartLevel(() =>
 			{
-				var iron = Resource("iron_res");
-				Resources.Load<RequiredResourcesList>("RequiredResourcesList").baseResources = new[] { Gold, iron, Wood, Food };
-				UnityEngine.Object.FindObjectOfType<CLevelConfig>().start_resorce = new ResourceList(new[] { 30, 5, 5 });
+				UnityEngine.Object.FindObjectOfType<CLevelConfig>().start_resorce = new ResourceList(new[] { 0, 5, 5, 30 });
 				sprites = Enumerable.Range(0, 5).Select(i => Resource("rail" + i)).ToArray();
 				rail = Track<Railroad>(null, 14);
 				sub = Track<SubRailroad>(rail.transform, 9);
@@ -41,7 +39,7 @@ namespace Program.Tests
 				SetField(slow.gameObject.AddComponent<RailObject>(), "state", E_RAIL_OBJECT_STATE.SPEED_DOWN);
 
 				block = Building("block", new Vector3(-3, -4));
-				block.GetComponent<StateController>().GetStates.Add(Work("clear", 0.5f, new StateResources { Resources = new ResourceList { [iron] = 5, [Wood] = 5 } }, new ResourceList()));
+				block.GetComponent<StateController>().GetStates.Add(Work("clear", 0.5f, new StateResources { Resources = new ResourceList { [Metal] = 5, [Wood] = 5 } }, new ResourceList()));
 				SetField(block.gameObject.AddComponent<RailObject>(), "state", E_RAIL_OBJECT_STATE.BLOCK);
 
 				var station = Building("station", new Vector3(1, -4)).gameObject;
