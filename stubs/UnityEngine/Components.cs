@@ -36,13 +36,7 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
-        Camera cam;
-
-        public Camera worldCamera
-        {
-            get { return cam; }
-            set { cam = value; }
-        }
+        public Camera worldCamera { get; set; }
     }
 
     // A box around the transform's position (rotation ignored).
@@ -113,13 +107,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        bool rendererEnabled = true;
-
-        public bool enabled
-        {
-            get { return rendererEnabled; }
-            set { rendererEnabled = value; }
-        }
+        public bool enabled { get; set; } = true;
     }
 
     public class SpriteRenderer : Renderer

@@ -42,12 +42,6 @@ namespace UnityEngine.EventSystems
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        List<Entry> entries = new List<Entry>();
-
-        public List<Entry> triggers
-        {
-            get { return entries; }
-            set { entries = value; }
-        }
+        public List<Entry> triggers { get; set; } = new List<Entry>();
     }
 }

@@ -7,13 +7,7 @@ namespace UnityEngine.UI
 {
     public class Graphic : UIBehaviour
     {
-        Color graphicColor = Color.white;
-
-        public Color color
-        {
-            get { return graphicColor; }
-            set { graphicColor = value; }
-        }
+        public Color color { get; set; } = Color.white;
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
     }
@@ -24,13 +18,7 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        string content = "";
-
-        public string text
-        {
-            get { return content; }
-            set { content = value; }
-        }
+        public string text { get; set; } = "";
     }
 
     public class Image : MaskableGraphic
@@ -53,13 +41,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        bool isInteractable = true;
-
-        public bool interactable
-        {
-            get { return isInteractable; }
-            set { isInteractable = value; }
-        }
+        public bool interactable { get; set; } = true;
     }
 
     public class Button : Selectable
@@ -69,13 +51,7 @@ namespace UnityEngine.UI
         {
         }
 
-        ButtonClickedEvent clicked = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return clicked; }
-            set { clicked = value; }
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     // Setting isOn fires onValueChanged when it changes; turning one on turns the others of its group off.
@@ -130,12 +106,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        Vector2 scrollVelocity;
-
-        public Vector2 velocity
-        {
-            get { return scrollVelocity; }
-            set { scrollVelocity = value; }
-        }
+        public Vector2 velocity { get; set; }
     }
 }
