@@ -45,7 +45,7 @@ namespace Interactable
             var sprite = resources.GetFirstResource();
             if (sprite == null) yield break;
 
-            CLevelController.Instance.ShowIncomeText(sprite, resources[sprite], self.transform.position, true, 0);
+            CLevelController.Instance.ShowIncomeText(sprite, resources[sprite], self.transform.position, false, 0);
             CLevelController.Instance.AddResource(resources, false);
         }
     }

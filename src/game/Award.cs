@@ -36,7 +36,7 @@ namespace game
         public int ParentStart(AwardBubble _buble)
         {
             buble = _buble;
-            self = GetComponentInChildren<Image>(true);
+            self = GetComponentInChildren<Image>();
             SetColor(shadowColor);
             // The collider sized to the image is what lets OnMouseEnter and OnMouseExit fire for
             // this UI element.

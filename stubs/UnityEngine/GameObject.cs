@@ -139,21 +139,21 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
-        // The object itself first, then its children depth-first in sibling order.
+        // The object itself first, active or not, then its children depth-first in sibling order.
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> found = new List<T>();
-            CollectInChildren(this, includeInactive, found);
+            CollectInChildren(this, true, includeInactive, found);
             return found.ToArray();
         }
 
-        static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> found)
+        static void CollectInChildren<T>(GameObject go, bool self, bool includeInactive, List<T> found)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!self && !includeInactive && !go.activeInHierarchy) return;
             foreach (Component c in go.components)
                 if (c is T) found.Add((T)(object)c);
             foreach (Transform child in go.ownTransform.children)
-                CollectInChildren(child.gameObject, includeInactive, found);
+                CollectInChildren(child.gameObject, false, includeInactive, found);
         }
 
         public T GetComponentInParent<T>()
@@ -164,12 +164,13 @@ namespace UnityEngine
 
         public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
 
+        // The object itself, active or not, then its parents upwards.
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             List<T> found = new List<T>();
             for (Transform t = ownTransform; t != null; t = t.parentTransform)
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
+                if ((object)t != ownTransform && !includeInactive && !t.gameObject.activeInHierarchy) continue;
                 foreach (Component c in t.gameObject.components)
                     if (c is T) found.Add((T)(object)c);
             }

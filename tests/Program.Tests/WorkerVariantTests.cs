@@ -125,7 +125,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void PeasantPilesFinishAndShowQueuedIncomeText()
+		public void PeasantPilesFinishAndShowIncomeText()
 		{
 			InteractableObject[] piles = new InteractableObject[2];
 			StartLevel(() =>
@@ -147,9 +147,7 @@ namespace Program.Tests
 			Engine.Run(0.5f);
 			Assert.Equal(8, CLevelController.Instance.PlayersResources[Wood]);
 			Assert.All(piles, p => Assert.Null(p.CurrentState));
-			Assert.Equal(new[] { "", "4" }, UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.GetComponent<CIncomeText>()).Select(t => t.text).OrderBy(t => t));
-			Engine.Run(0.5f);
-			Assert.All(UnityEngine.Object.FindObjectsOfType<CIncomeText>(), t => Assert.Equal("4", t.GetComponent<Text>().text));
+			Assert.Equal(new[] { "4", "4" }, UnityEngine.Object.FindObjectsOfType<CIncomeText>().Select(t => t.GetComponent<Text>().text));
 		}
 
 		[Fact]
