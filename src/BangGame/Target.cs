@@ -27,8 +27,8 @@ namespace BangGame
 
         public void Blasting()
         {
-            // The blast reaches every target in the scene, including the source, unless a target
-            // is blast resistant.
+            // The blast reaches every target in the scene that can be hit, including the source,
+            // unless a target is blast resistant.
             var targets = FindObjectsOfType<Target>();
             foreach(var t in targets) 
             {                
@@ -49,7 +49,6 @@ namespace BangGame
             yield return Move(startPosition
                 + Vector3.Scale(Delta, transform.localScale),
                 Speed * transform.localScale.y);
-            // The wait uses Speed, which Move has already divided by the distance.
             yield return new WaitForSeconds(2 / Speed);
             collider.enabled = false;
             // The collider turns off before Final, so targets that leave cannot be hit.
@@ -65,9 +64,11 @@ namespace BangGame
 
         private void OnMouseDown()
         {
+            // A hit ends Life, so a hit target neither finishes its move nor frees its slot later.
+            StopAllCoroutines();
             Effect.Invoke();
             // A hit frees its slot at once, and Destroy after eight seconds gives effects time to
-            // finish. Life keeps running, so the slot is freed again when it ends.
+            // finish.
             FreePlace();
             GetComponent<Collider2D>().enabled = false;
             Destroy(gameObject, 8);
@@ -82,21 +83,22 @@ namespace BangGame
         {
             Vector3 start = transform.position;
             // Converts units per second into lerp progress per second: speed 2 over 4 units gives
-            // 0.5, taking 2 seconds. This changes the Speed field itself.
-            Speed /= (start - to).magnitude;
+            // 0.5, taking 2 seconds.
+            speed /= (start - to).magnitude;
             float t = 0;
             while (t < 1)
             {
                 transform.position = Vector3.Lerp(start, to, t);
                 yield return null;
-                t += Time.deltaTime * Speed;
+                t += Time.deltaTime * speed;
             }
             transform.position = to;
         }
 
         protected virtual void OnBlast()
         {
-            if(!isBlastResist) OnMouseDown();
+            // Only a target that can be hit now is hit by a blast.
+            if(!isBlastResist && GetComponent<Collider2D>().enabled) OnMouseDown();
         }
 
         public void MoveOnDead(float speed)

@@ -60,7 +60,7 @@ namespace BangGame
             }
             float time = 0;
             // Spawning stops when free slots run out, and the remaining digits are dropped.
-            while (CurentPattern > 0 && freeIndexes.Count > 0)
+            while (CurentPattern % 10 > 0 && freeIndexes.Count > 0)
             {
                 Target target = Instantiate(TargetPrefab[CurentPattern % 10 - 1]);
                 CurentPattern /= 10;

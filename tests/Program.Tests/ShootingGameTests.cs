@@ -91,7 +91,9 @@ namespace Program.Tests
 					target.isBlastResist = target.name == "bomb";
 					target.Effect = new UnityEvent();
 					target.Effect.AddListener(target.isBlastResist ? (UnityAction)target.Blasting : () => game.ChangeScore(1));
-					target.Effect.AddListener(target.Dead);
+					// A hit shooter falls where it stands; the others slide away.
+					if (!(target is ShootingTarget))
+						target.Effect.AddListener(target.Dead);
 					controller.TargetPrefab.Add(target);
 				}
 			});
@@ -103,9 +105,13 @@ namespace Program.Tests
 		public void PlayHitTargetsToGoldShowsGoldResult()
 		{
 			Scene(3, 3, 111);
+			// Slots of twice the size: the targets rise twice as far in the same second.
+			foreach (var slot in Object.FindObjectOfType<TargetController>().Positions)
+				slot.localScale = Vector3.one * 2;
 			MiniScene.Play();
 			Assert.Equal("1:40", MiniScene.Text("time"));
-			Engine.Run(1.2f);
+			Engine.Run(1.5f);
+			Assert.All(Object.FindObjectsOfType<Target>(), t => Assert.Equal(0, t.transform.position.y, 3));
 			Click(new Vector3(7, 0));
 			Assert.Null(GameObject.Find("Bang(Clone)"));
 			for (int i = 0; i < 3; i++)
@@ -142,7 +148,7 @@ namespace Program.Tests
 		public void WaveFillsOnlyFreeSlotsAndBombBlastsTheOthers()
 		{
 			game.ProfileManager.SetProperty("Difficulty", (int)game.DIFFICULTY_NAMES.EASY);
-			Scene(20, 3, 11112, 1);
+			Scene(20, 3, 11112, 1, 101);
 			MiniScene.Play();
 			Assert.Null(GameObject.Find("time"));
 			Engine.Run(2.1f);
@@ -150,9 +156,16 @@ namespace Program.Tests
 			Assert.Equal(3, targets.Length);
 			Assert.Equal(3, targets.Select(t => t.transform.position.x).Distinct().Count());
 
+			HitOne(t => !t.isBlastResist);
+			Assert.Equal("1", MiniScene.Text("count"));
+			// The blast passes over the target already hit.
 			HitOne(t => t.isBlastResist);
 			Assert.Equal("2", MiniScene.Text("count"));
 			Assert.All(targets, t => Assert.False(t.GetComponent<Collider2D>().enabled));
+
+			// The third wave, on the freed slots: 101 ends at its zero, after one target.
+			Engine.Run(2);
+			Assert.Equal(4, Object.FindObjectsOfType<Target>().Length);
 		}
 	}
 }
