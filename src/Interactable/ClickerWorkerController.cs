@@ -66,6 +66,7 @@ namespace Interactable
             {
                 val = 1f;
                 ClickCount = 0;
+                self.OnBubbleInfoUpdate.RemoveListener(BlockBubble);
             }
 
             self.OnStateProgress.Invoke(new EventInfo() { f = val });

@@ -104,8 +104,11 @@ namespace Interactable
                             yield return new WaitForSeconds(0.2f);
                         }
                         // The remainder pile is skipped when the value divides evenly, since
-                        // DropPile returns null for zero.
-                        DropPile(pair.Key, pair.Value % maxResInPile, delta);
+                        // DropPile returns null for zero. A bonus remainder of gold looks like the
+                        // full bonus piles.
+                        var rest = DropPile(pair.Key, pair.Value % maxResInPile, delta);
+                        if (rest && isBonus && pair.Key.name.Contains("gold"))
+                            rest.GetComponentInChildren<SpriteRenderer>().sprite = rest.GetComponentsInChildren<SpriteRenderer>()[1].sprite;
                     }
                 }
             }

@@ -15,6 +15,7 @@ namespace Interactable
     {
 
         protected IEnumerator _Follow;
+        private Coroutine keepDistance;
         public override void OnStartObject()
         {
             base.Start();
@@ -50,6 +51,10 @@ namespace Interactable
             StateMashine.SetTrigger(trigerStop);
             StopCoroutine(_Follow);
             _Follow = null;
+            // Distance keeping is a coroutine of its own; it ends here and lifts its pause.
+            if (keepDistance != null)
+                StopCoroutine(keepDistance);
+            PauseMove(false, false);
         }
 
         protected override void Arrived()
@@ -66,7 +71,7 @@ namespace Interactable
                 yield break;
             // Squared distance is passed so the per-frame check avoids a square root. For example,
             // 0.2 becomes 0.04.
-            StartCoroutine(KeepDistance(target.transform, _minDistance * _minDistance));
+            keepDistance = StartCoroutine(KeepDistance(target.transform, _minDistance * _minDistance));
             StateMashine.SetTrigger(trigerGo);
             while(true)
             {

@@ -25,7 +25,7 @@ namespace Interactable
             Index += inc;
             if (Index < 0)
                 Index = 0;
-            else if (Index >= Texts.Length)
+            else if (Index >= Texts.Length - 1)
                 Index = Texts.Length - 2;
         }
 

@@ -83,8 +83,8 @@ namespace Interactable
                 if (self.IsWorkTarget || self.IsWorkInProgress)
                     return;
 
-                // Restores the defaults before listing cases, so a choice made earlier does not
-                // show.
+                // Backs up the defaults before listing cases: this branch runs only while the
+                // override state holds them, as a stored case carries its own name.
                 CopyTargetState.OverrideState(TargetState);
 
                 var infos = new List<BubbleInfo>();

@@ -38,7 +38,7 @@ namespace Interactable
 
         private bool ShowInfoBox()
         {
-            return !GetAllPackeges().OrderBy(s => s).Equals(PackegeItems.OrderBy(s => s));
+            return !GetAllPackeges().OrderBy(s => s.name).SequenceEqual(PackegeItems.OrderBy(s => s.name));
         }
 
         private static IEnumerable<IEnumerable<State>> GetAllStates()

@@ -43,7 +43,8 @@ namespace Interactable
                     }
                     else
                     {
-                        for (int i = startPathNum + 1; i <= endPathNum; i++)
+                        // Parts past either end of the path are left out.
+                        for (int i = Mathf.Max(startPathNum + 1, 0); i <= Mathf.Min(endPathNum, path.Count - 1); i++)
                         {
                             path[i].AttachObject(railObject);
                         }

@@ -55,9 +55,10 @@ namespace Interactable
                 if (index >= 0)
                 {
                     // Attaches the object to ConnectedRailPartConut parts centred on the nearest
-                    // point, e.g. index 10 with count 4 covers parts 9 to 12.
+                    // point, e.g. index 10 with count 4 covers parts 9 to 12, leaving out parts
+                    // past either end of the path.
                     var startIndex = index - railObject.ConnectedRailPartConut / 2;
-                    for (int i = startIndex + 1, cnt = startIndex + railObject.ConnectedRailPartConut; i <= cnt; i++)
+                    for (int i = Mathf.Max(startIndex + 1, 0), cnt = Mathf.Min(startIndex + railObject.ConnectedRailPartConut, path.Count - 1); i <= cnt; i++)
                     {
                         path[i].AttachObject(railObject);
                     }

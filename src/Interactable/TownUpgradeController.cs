@@ -80,7 +80,7 @@ namespace Interactable
 
             // Removes an older lock line so the title does not build up lines over repeated calls.
             if (self.NameTitle.Contains('\n'))
-                self.NameTitle = self.NameTitle.Remove(self.NameTitle.IndexOf('\n'));
+                self.NameTitle = self.NameTitle.Remove(self.NameTitle.IndexOf('\n')).TrimEnd('\r');
 
             if (!isActive)
                 self.NameTitle += $"\r\n{TextReplaceController.GetTextWithParameter("AfterLevel", blockLevel)}";

@@ -44,7 +44,7 @@ namespace Interactable
             // draws above the main image.
             CheckMarker = Instantiate(game.CLevelController.Instance.defaultCheckMark, self.transform);
             CheckMarker.transform.position = self.mainImage.transform.position + Vector3.back * 5 + _checkMarkerOffset;
-            CheckMarker.transform.localScale.Scale(new Vector3(Mathf.Sign(CheckMarker.transform.lossyScale.x), 1f, 1f));
+            CheckMarker.transform.localScale = Vector3.Scale(CheckMarker.transform.localScale, new Vector3(Mathf.Sign(CheckMarker.transform.lossyScale.x), 1f, 1f));
             CheckMarker.SetActive(false);
             self.OnStateChange.AddListener(OnStateChange);
         }
@@ -192,9 +192,12 @@ namespace Interactable
             // Workers are released before progress 1 is reported, so listeners reacting to
             // completion see free workers.
             ResetArrivedWorkers();
+            var work = Work;
             self.OnStateProgress.Invoke(new EventInfo { f = 1 });
-            // Cleared last so IsWorkInProgress stays true through the final progress event.
-            Work = null;
+            // Cleared last so IsWorkInProgress stays true through the final progress event; a job
+            // that a listener started meanwhile keeps its own handle.
+            if (Work == work)
+                Work = null;
         }
 
         /// <summary>
@@ -252,17 +255,17 @@ namespace Interactable
         }
 
         /// <summary>
-        /// Assumes arrived workers fill slots 0 to ArrivedWorkersCount-1 in order; each is told to
-        /// stop with its slot index.
+        /// Arrived workers may fill any slots, by type; each is told to stop with its slot index.
         /// </summary>
         protected virtual void ResetArrivedWorkers()
         {
             IsWorkTarget = false;
             if (self.CurrentState == null) return;
             List<RequiredWorker> requiredWorkers = self.CurrentState.RequiredWorkers;
-            for (int i = 0; i < ArrivedWorkersCount; i++)
+            for (int i = 0; i < requiredWorkers.Count; i++)
             {
                 var requiredWorker = requiredWorkers[i];
+                if (requiredWorker.Worker == null) continue;
                 requiredWorker.Worker.StopWorking(this, i);
                 requiredWorker.Worker = null;
                 requiredWorkers[i] = requiredWorker;

@@ -98,6 +98,11 @@ namespace Program.Tests
 				Assert.False(follower.isMoving);
 			}
 			Assert.Equal(1, first.GetComponent<InteractableObject>().DangerWeight);
+
+			// Defeated beside the walker, the second goes off to the road point by the sawmill.
+			second.Defeat(Sawmill.transform);
+			Engine.Run(2f);
+			Assert.InRange(((Vector2)(CWaypoints.Instance.GetNearPoint(Sawmill.transform.position).position - second.transform.position)).magnitude, 0, 0.01f);
 		}
 
 		static T Follower<T>(float x) where T : EnemyStand

@@ -21,7 +21,9 @@ namespace Program.Tests
 		[Fact]
 		public void HoverShowsTheBuildingAfterTheDelayAndLeavingHidesIt()
 		{
-			StartLevel();
+			// The sawmill also tells its text pair, one upgrade on.
+			StartLevel(() => LevelScene.Sawmill.gameObject.AddComponent<GiveBubble>());
+			LevelScene.Sawmill.GetComponent<GiveBubble>().IndexUpdate(1);
 			MoveMouse(new Vector3(4, 0));
 			Assert.NotEqual(-25, Bubble.position.z);
 			Engine.Run(0.3f);

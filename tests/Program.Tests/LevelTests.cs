@@ -77,6 +77,26 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void CompletedLevelLetsGoOfAWorkerWaitingForAnotherType()
+		{
+			CUnit wizard = null;
+			StartLevel(() =>
+			{
+				LevelScene.Sawmill.GetComponent<StateController>().GetStates[0].RequiredWorkers.Insert(0, new RequiredWorker { workerType = E_PEOPLE_TYPE.E_WIZARD });
+				wizard = Object.Instantiate(LevelScene.Units[0], LevelScene.Units[0].transform.parent);
+				LevelScene.SetField(wizard, "workerType", E_PEOPLE_TYPE.E_WIZARD);
+				wizard.speed = 0.2f;
+			});
+			Click(LevelScene.Sawmill.transform.position);
+			Engine.Run(3f);
+			Assert.Contains(LevelScene.Units, u => u.IsWorking);
+
+			CLevelController.Instance.SetLevelComplete();
+			Assert.DoesNotContain(LevelScene.Units, u => u.IsWorking || u.Target != null);
+			Assert.Null(wizard.Target);
+		}
+
+		[Fact]
 		public void TimerLosesMedalsStageByStageAndTheResultKeepsTheBetterSavedMedal()
 		{
 			ProfileManager.SetProperty("level1_medal", 3);

@@ -150,7 +150,11 @@ namespace Program.Tests
 			{
 				SetField(block.GetComponent<RailObject>(), "state", E_RAIL_OBJECT_STATE.FREE);
 				SetField(train, "stopTime", 5f);
+				// Objects four parts wide by either end of the path take only the parts there are.
+				foreach (var at in new[] { new Vector3(-6, -4), new Vector3(7, -4), new Vector3(7, -6) })
+					Building("end", at).gameObject.AddComponent<RailObject>().ConnectedRailPartConut = 4;
 			});
+			Assert.Equal("end end end end", string.Join(" ", new[] { rail.GetPart(0), rail.GetPart(13), sub.GetPart(0), sub.GetPart(13) }.Select(p => p.GetRailObject().name)));
 			var cargo = wagon.transform.Find("body/Wood").gameObject;
 			Until(() => cargo.activeSelf, 3);
 			Until(() => !cargo.activeSelf, 3);

@@ -106,6 +106,27 @@ namespace Program.Tests
 			Click(pump.transform.position);
 			Assert.Equal("done", pump.CurrentState.StateName);
 			Assert.Equal(25, CLevelController.Instance.PlayersResources[Gold]);
+			// The cycle over, the bubble shows again.
+			MoveMouse(Sawmill.transform.position);
+			MoveMouse(pump.transform.position);
+			Engine.Run(1);
+			Assert.Equal(shown.z, bubble.position.z);
+		}
+
+		[Fact]
+		public void TimedStateStartedByTheLastStateRunsAsTheObjectsWork()
+		{
+			InteractableObject clock = null;
+			StartLevel(() =>
+			{
+				var tick = S("tick", 1);
+				tick.RequiredWorkers.Add(new RequiredWorker { workerType = E_PEOPLE_TYPE.E_TIME });
+				clock = Obj<WorkerController>("clock", 0, 3, null, S("wind", 1), tick);
+			});
+			Click(clock.transform.position);
+			Engine.Run(1.5f);
+			Assert.Equal("tick", clock.CurrentState.StateName);
+			Assert.True(clock.IsWorkInProgress);
 		}
 
 		[Fact]
