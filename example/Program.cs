@@ -19,7 +19,7 @@ namespace Example
 			UnityEngine.SceneManagement.SceneManager.LoadScene(LevelScene.Name);
 			Engine.Frame();
 			Print("level", Text("level_number_text"));
-			Print("objectives", Text("objective0") + " | " + Text("objective1"));
+			Print("objectives", Objectives());
 			Print("resources", Resources());
 
 			GameObject.Find("StartPanel").GetComponent<StartPanel>().Close();
@@ -51,7 +51,7 @@ namespace Example
 					piles = count;
 					Print("piles on the ground", piles.ToString());
 				}
-				string objectives = Text("objective0") + " | " + Text("objective1");
+				string objectives = Objectives();
 				if (objectives != shown)
 				{
 					shown = objectives;
@@ -78,6 +78,12 @@ namespace Example
 		{
 			var go = GameObject.Find(name);
 			return go ? go.GetComponent<Text>().text.Trim() : "";
+		}
+
+		// Each goal with " (done)" once its done mark shows.
+		static string Objectives()
+		{
+			return string.Join(" | ", new[] { "objective0", "objective1" }.Select(o => Text(o) + (GameObject.Find(o + "/done") ? " (done)" : "")));
 		}
 
 		static string Resources()

@@ -40,7 +40,10 @@ namespace game
             SetColor(shadowColor);
             // The collider sized to the image is what lets OnMouseEnter and OnMouseExit fire for
             // this UI element.
-            var collider = gameObject.AddComponent<BoxCollider2D>();
+            // Added once; each later enable of the board reuses it.
+            var collider = GetComponent<BoxCollider2D>();
+            if (!collider)
+                collider = gameObject.AddComponent<BoxCollider2D>();
             collider.size = self.rectTransform.sizeDelta;
             if (NextAward)
                 NextAward.shadowColor = new Color(0.5f, 0.5f, 0.5f, 0f);

@@ -129,7 +129,7 @@ namespace game
             var angl = 45;
 
             // The sweep direction flips so that the fan always turns away from the edge.
-            angl *= rotateAngl.y < 0 || rotateAngl.x == 1 ? -1 : 1;
+            angl *= rotateAngl.y < 0 || rotateAngl.x > 0 ? -1 : 1;
             var Buttons = GetComponentsInChildren<Button>().Select(b => b.GetComponent<RectTransform>()).ToArray();
             Buttons[0].anchoredPosition = RotationToAngle(rotateAngl * 160, -angl);
             for (int i = 1; i < Buttons.Length; i++)

@@ -250,9 +250,12 @@ namespace game
             }
         }
 
+        /// <summary>
+        /// Shown is at z -25, where ShowBubble puts it; hiding moves it to z -100.
+        /// </summary>
         public bool IsBubbleVisible()
         {
-            return bubble.activeSelf;
+            return bubble.activeSelf && Mathf.Approximately(bubbleRectTransform.position.z, -25f);
         }
 
         internal void NeedResourcesSound()

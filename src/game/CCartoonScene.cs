@@ -95,8 +95,8 @@ namespace game
 		{
 			current_string ++;
 			// Every already shown picture is pushed back along z by 3 units and told to animate,
-			// so the newest one sits in front.
-			for(int i=0;i<current_string;i++)
+			// so the newest one sits in front; past the last string there are no more pictures.
+			for(int i=0;i<Mathf.Min(current_string, scenes.Count);i++)
 			{
 				scenes[i].transform.position += Vector3.forward*3f;
 				var animator = scenes[i].GetComponent<Animator>();

@@ -20,7 +20,8 @@ namespace game
 					LastTime += 0.5f;
 					yield return new WaitForSeconds(dTime);
 				}
-				LastTime = Time.time + 0.5f;
+				else
+					LastTime = Time.time + 0.5f;
 			}
 
             var tr = gameObject.transform;

@@ -72,6 +72,8 @@ namespace game
 		public void StopTimer()
 		{
 			isRelaxMode = true;
+			// The level time stops too.
+			enabled = false;
 		}
 		void Update()
 		{

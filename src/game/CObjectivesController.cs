@@ -146,15 +146,15 @@ namespace game
         }
 
         /// <summary>
-        /// Unready goals fill slots from the top in order, so a slot index does not match the goal
-        /// index once some are done; leftover slots are hidden.
+        /// Goals fill slots from the top in order, ready ones only with isShowAfterReady (so a slot
+        /// shows the goal of its index, for its done mark); leftover slots are hidden.
         /// </summary>
         private void RewriteAllObjectives()
         {
             int i = 0;
             for (int j = 0; j < objectives.Count && i < objectives_text.Count; j++)
             {
-                if (!objectives[j].ready)
+                if (isShowAfterReady || !objectives[j].ready)
                 {
                     // isDecreaseCount shows how many are still missing instead of the fixed
                     // target.
@@ -174,11 +174,11 @@ namespace game
 
         /// <summary>
         /// i is the goal index, used here to pick the text slot whose first child shows the done
-        /// mark.
+        /// mark; a goal past the last slot has none.
         /// </summary>
         private void CompleteObjective(int i)
         {
-            if (isShowAfterReady)
+            if (isShowAfterReady && i < objectives_text.Count)
             {
                 objectives_text[i].transform.GetChild(0).gameObject.SetActive(true);
             }

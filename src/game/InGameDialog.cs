@@ -14,11 +14,13 @@ namespace game
         public void StartInGameDialog(CDialog _dialog)
         {
             dialog = _dialog;
-            // Started while unpaused, nothing is queued and the dialog is not run here.
+            // Started while paused, it waits for Update; unpaused, it runs at once.
             if (Time.timeScale == 0)
             {
                 isDelaedStart = true;
             }
+            else if (endLevelDialog)
+                dialog.MainStart(endLevelDialog);
         }
 
         private void Update()

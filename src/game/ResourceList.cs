@@ -103,9 +103,10 @@ namespace game
 
 		public void SetFirstValuse(int newValue)
 		{
-			// When no value is non-zero the key is null; the indexer setter is then handed a null
-			// key.
-			this[GetFirstResource()] = newValue;
+			// When no value is non-zero there is no first resource, and nothing is set.
+			Sprite first = GetFirstResource();
+			if (first)
+				this[first] = newValue;
 		}
 
 		public int GetFirstValue()

@@ -29,6 +29,7 @@ namespace Program.Tests
 			Engine.Run(0.3f);
 
 			Assert.Equal(-25, Bubble.position.z);
+			Assert.True(CLevelController.Instance.Bubble.IsBubbleVisible());
 			Assert.Equal("Sawmill", Bubble.Find("Title").GetComponent<Text>().text);
 			Assert.Equal("Makes wood", Bubble.Find("SubTitle").GetComponent<Text>().text);
 			Assert.Equal("10", Row("NeedRow").text);
@@ -39,6 +40,7 @@ namespace Program.Tests
 
 			MoveMouse(new Vector3(-4, 0));
 			Assert.Equal(-100, Bubble.position.z);
+			Assert.False(CLevelController.Instance.Bubble.IsBubbleVisible());
 			Engine.Run(0.3f);
 			Assert.Equal("999", Row("NeedRow").text);
 			Assert.Equal(Color.red, Row("NeedRow").color);

@@ -91,8 +91,15 @@ namespace Program.Tests
 		public void UnaffordableCaseIsRefusedAndTheDefaultsStay()
 		{
 			MultipleStateChoice choice = null;
-			StartLevel(() => choice = Market(Case("bread", 5), Case("gold", 999)));
-			var buttons = OpenPanel();
+			StartLevel(() =>
+			{
+				choice = Market(Case("bread", 5), Case("gold", 999));
+				choice.transform.position = new Vector3(-1, 3);
+			});
+			Click(new Vector3(-1, 3));
+			var buttons = BuildingPanel.Instance.GetComponentsInChildren<Button>();
+			// Left of the middle the fan is the mirror of the right side's: it starts straight up.
+			Assert.InRange((buttons[0].GetComponent<RectTransform>().anchoredPosition - new Vector2(0, 160)).magnitude, 0, 0.01f);
 			Assert.Equal(0.5f, buttons[1].GetComponentsInChildren<Image>()[1].color.a);
 			Assert.Equal(0f, buttons[1].GetComponent<Image>().color.a);
 

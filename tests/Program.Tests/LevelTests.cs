@@ -19,7 +19,12 @@ namespace Program.Tests
 		[Fact]
 		public void LevelStartsWithResourcesObjectivesAndStartPanel()
 		{
-			Load(LevelScene.Name, LevelScene.Build);
+			// A third goal, met at the start, has no text slot.
+			Load(LevelScene.Name, () =>
+			{
+				LevelScene.Build();
+				GameObject.Find("LevelConfig").GetComponent<CLevelConfig>().objectives.Add(new Objective { inventoryName = LevelScene.Gold, needCount = 10 });
+			});
 			Engine.Frame();
 
 			Assert.Equal("Level 1", Text("level_number_text"));
@@ -46,14 +51,16 @@ namespace Program.Tests
 			Assert.Equal("work", LevelScene.Sawmill.CurrentState.StateName);
 			Assert.Contains(LevelScene.Units, u => (u.transform.position - new Vector3(0, -1.5f)).magnitude > 3.5f);
 			Assert.Equal(2, Object.FindObjectsOfType<GetIncomController>().Length);
-			Assert.Null(GameObject.Find("objective1"));
+			Assert.Equal("Build 1 sawmill", Text("objective1"));
+			Assert.NotNull(GameObject.Find("objective1/done"));
+			Assert.Null(GameObject.Find("objective0/done"));
 			Assert.Equal(0, CLevelController.Instance.GetInventoryObjectCount(LevelScene.Wood));
 
 			Engine.Run(6.5f);
 			Assert.Empty(Object.FindObjectsOfType<GetIncomController>());
 			Assert.Equal(15, CLevelController.Instance.GetInventoryObjectCount(LevelScene.Wood));
 			Assert.Contains(GameObject.Find("Inventory").GetComponentsInChildren<Text>(), t => t.text == "15");
-			Assert.Null(GameObject.Find("objective0"));
+			Assert.NotNull(GameObject.Find("objective0/done"));
 			Engine.Run(6f, 0.1f);
 			Assert.Equal("Level 1", Text("title"));
 			Assert.Equal(3, Medals());
@@ -134,8 +141,10 @@ namespace Program.Tests
 			Assert.NotNull(GameObject.Find("bg_top_no_timer"));
 		}
 
-		[Fact]
-		public void EndLevelDialogWaitsUntilThePauseEnds()
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void EndLevelDialogWaitsUntilThePauseEnds(bool paused)
 		{
 			StartLevel(() =>
 			{
@@ -144,12 +153,14 @@ namespace Program.Tests
 				info.dialogSpeakers.Add("king");
 				GameObject.Find("Level").AddComponent<InGameDialog>().endLevelDialog = info;
 			});
-			Time.timeScale = 0;
+			Time.timeScale = paused ? 0 : 1;
 			CLevelController.Instance.SetLevelComplete();
-			Engine.Frame();
-			Assert.Null(GameObject.Find("DialogPanel"));
-
-			Time.timeScale = 1;
+			if (paused)
+			{
+				Engine.Frame();
+				Assert.Null(GameObject.Find("DialogPanel"));
+				Time.timeScale = 1;
+			}
 			Engine.Frame();
 			Assert.Equal("Welcome to the valley", GameObject.Find("DialogPanel").transform.Find("right/text").GetComponent<Text>().text);
 			Assert.Equal(0, Time.timeScale);
