@@ -36,7 +36,7 @@ namespace game
             }
             int allCount = images.Count;
             int count = 0;
-            foreach (var a in res)
+            foreach (var resource in res)
             {
                 if (count >= allCount)
                 {
@@ -48,16 +48,16 @@ namespace game
                 }
                 // A slot is reserved even when the entry is skipped, so slots may be cloned that
                 // then stay hidden.
-                if (a.Value > 0 && ResourceList.IsNeedShow(a.Key))
+                if (resource.Value > 0 && ResourceList.IsNeedShow(resource.Key))
                 {
-                    texts[count].text = a.Value.ToString();
+                    texts[count].text = resource.Value.ToString();
                     TextReplaceController.SetTextParametr(texts[count]);
-                    images[count].sprite = a.Key;
+                    images[count].sprite = resource.Key;
                     if ((option & BubbleLineOptions.CheckResources) == BubbleLineOptions.CheckResources)
                     {
-                        bool b = CLevelController.Instance.EnoughResource(a.Key, a.Value);
+                        bool isEnough = CLevelController.Instance.EnoughResource(resource.Key, resource.Value);
                         // The bright colour marks a resource the level does not have enough of.
-                        texts[count].color = b ? defaultColor : brightColor;
+                        texts[count].color = isEnough ? defaultColor : brightColor;
                     }
                     count++;
                 }

@@ -54,42 +54,42 @@ namespace game
         /// </summary>
         internal void ShowPanel(List<BubbleInfo> _infos, IBuildingPanelUser sender)
         {
-            int bI = 0;
+            int buttonIndex = 0;
             bubbleInfos = _infos;
             bubbleRectTransform.position = new Vector3(_infos[0].position.x, bubbleInfos[0].position.y, -10);
             SetButtonsPosition((Vector3)bubbleRectTransform.anchoredPosition);
             foreach (var b in GetComponentsInChildren<Button>())
             {
                 // Copied so each lambda captures its own index rather than the shared counter.
-                var temp = bI;
-                ++bI;
+                var index = buttonIndex;
+                ++buttonIndex;
                 // Old listeners are cleared because the same buttons are reused on every call.
                 b.onClick.RemoveAllListeners();
                 b.onClick.AddListener(HidePanel);
 
-                b.onClick.AddListener(() => { sender.Choice(temp); });
+                b.onClick.AddListener(() => { sender.Choice(index); });
 
 
-                var i = b.GetComponentsInChildren<Image>()[1];
-                i.sprite = bubbleInfos[temp].bigSprite;
+                var icon = b.GetComponentsInChildren<Image>()[1];
+                icon.sprite = bubbleInfos[index].bigSprite;
                 // The big sprite is cleared after going on the button so that the hover bubble
                 // does not show the picture again.
-                bubbleInfos[temp].bigSprite = null;
+                bubbleInfos[index].bigSprite = null;
                 // Choices that cannot be afforded are drawn at half alpha with a fully transparent
                 // background.
-                i.color = CLevelController.Instance.EnoughResources(bubbleInfos[temp].needRes) ? Color.white : new Color(1, 1, 1, .5f);
+                icon.color = CLevelController.Instance.EnoughResources(bubbleInfos[index].needRes) ? Color.white : new Color(1, 1, 1, .5f);
 
-                var u = b.GetComponentsInChildren<Image>()[0];
-                u.color = CLevelController.Instance.EnoughResources(bubbleInfos[temp].needRes) ? Color.white : new Color(1, 1, 1, 0);
-                bubbleInfos[temp].position = GetBubblePosition(b.transform);
+                var background = b.GetComponentsInChildren<Image>()[0];
+                background.color = CLevelController.Instance.EnoughResources(bubbleInfos[index].needRes) ? Color.white : new Color(1, 1, 1, 0);
+                bubbleInfos[index].position = GetBubblePosition(b.transform);
                 // A near-zero delay makes the hover bubble appear on the next frame.
-                bubbleInfos[temp].deltaTime = 0.0000001f;
+                bubbleInfos[index].deltaTime = 0.0000001f;
                 var trigger = b.GetComponent<EventTrigger>();
                 // Each button needs an EventTrigger with PointerEnter and PointerExit entries
                 // already set; Find returns null otherwise.
                 var pointerEnterEntry = trigger.triggers.Find(t => t.eventID == EventTriggerType.PointerEnter);
                 pointerEnterEntry.callback.RemoveAllListeners();
-                pointerEnterEntry.callback.AddListener(data => { CLevelController.Instance.Bubble.ShowBubble(bubbleInfos[temp], gameObject); });
+                pointerEnterEntry.callback.AddListener(data => { CLevelController.Instance.Bubble.ShowBubble(bubbleInfos[index], gameObject); });
                 var pointerExitEntry = trigger.triggers.Find(t => t.eventID == EventTriggerType.PointerExit);
                 pointerExitEntry.callback.RemoveAllListeners();
                 pointerExitEntry.callback.AddListener(data => { CLevelController.Instance.Bubble.HideBubble(gameObject); });

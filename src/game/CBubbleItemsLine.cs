@@ -27,11 +27,11 @@ namespace game
             }
             int allCount = Images.Count;
             int count = 0;
-            foreach (var a in res)
+            foreach (var resource in res)
             {
-                if (ResourceList.IsNeedShow(a.Key))
+                if (ResourceList.IsNeedShow(resource.Key))
                 {
-                    for (int i = 0; i < a.Value; i++)
+                    for (int i = 0; i < resource.Value; i++)
                     {
                         if (count >= allCount)
                         {
@@ -39,7 +39,7 @@ namespace game
                             Images.Add(Instantiate(Images[allCount - 1], Images[allCount - 1].transform.parent));
                             allCount++;
                         }
-                        Images[count].sprite = a.Key;
+                        Images[count].sprite = resource.Key;
                         Images[count].color = DefaultColor ;
                         count++;
                     }

@@ -60,14 +60,14 @@ namespace game
 			// Speaker names are looked up as key + "_name"; if that is missing, the last "_suffix"
 			// is stripped and tried again, e.g. "bob_2" falls back to "bob_name". A name with no
 			// underscore would make Substring throw.
-			string nameENG = "_name";
-			string TextName = TextReplaceController.GetTextByKey(_name + nameENG);
+			string nameSuffix = "_name";
+			string TextName = TextReplaceController.GetTextByKey(_name + nameSuffix);
 
-            if (TextName != _name + nameENG)
+            if (TextName != _name + nameSuffix)
                 return TextName;
 
             _name = _name.Substring(0, _name.LastIndexOf('_'));
-			return TextReplaceController.GetTextByKey(_name + nameENG);
+			return TextReplaceController.GetTextByKey(_name + nameSuffix);
         }
         public void Next()
         {
@@ -88,19 +88,19 @@ namespace game
             // Lines are keys like prefix1, prefix2, ...; the first key the text table does not
             // translate (lookup returns the key itself) ends the dialog.
             string key = strings_key + current_string;
-            string key2 = key;
+            string line = key;
 
             if (TextReplaceController.IsInstance)
-                key2 = TextReplaceController.GetTextByKey(key);
+                line = TextReplaceController.GetTextByKey(key);
 
-            if (key2 == key)
+            if (line == key)
             {
                 HidePanel();
                 return;
             }
 
             // Speakers are indexed per line, so dialogSpeakers needs one entry per line.
-            replicaController.SetReplica(key2, dialogInfo.dialogSpeakers[current_string-1]);
+            replicaController.SetReplica(line, dialogInfo.dialogSpeakers[current_string-1]);
 
             // The game is paused while a line is shown; this class never restores timeScale, so
             // another component must.

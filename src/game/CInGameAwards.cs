@@ -144,8 +144,8 @@ namespace game
 			if (scene.name.Contains("Map"))
 			{
 				// Throws if the map scene has no AwardsControl, since FirstOrDefault yields null.
-				AwardsControl awc = scene.GetRootGameObjects().SelectMany(o => o.GetComponentsInChildren<AwardsControl>(true)).FirstOrDefault(c => c != null);
-				awc.SetAwardsValue(true);
+				AwardsControl awardsControl = scene.GetRootGameObjects().SelectMany(o => o.GetComponentsInChildren<AwardsControl>(true)).FirstOrDefault(c => c != null);
+				awardsControl.SetAwardsValue(true);
 
                 GameObject readyPanel = GameObject.Find("AchievmentPanel");
                 if (readyPanel == null) return;
@@ -156,31 +156,31 @@ namespace game
 		//----------------
 		public void AddProgress(ResourceList resList, bool isAddHiden = false)
 		{
-			foreach (var s in resList)
+			foreach (var resource in resList)
 			{
 				// With isAddHiden false only shown resources count, with true only hidden ones.
-				if (ResourceList.IsNeedShow(s.Key) != isAddHiden)
+				if (ResourceList.IsNeedShow(resource.Key) != isAddHiden)
 				{
-					if (s.Key.name == "farmer_stroke" || s.Key.name == "indian_stroke")
+					if (resource.Key.name == "farmer_stroke" || resource.Key.name == "indian_stroke")
 					{
-						AddProgress("ach_people", s.Value);
+						AddProgress("ach_people", resource.Value);
 						continue;
 					}
-					if (s.Key.name == "train_load_objective")
+					if (resource.Key.name == "train_load_objective")
 					{
-						AddProgress("ach_road_1", s.Value);
+						AddProgress("ach_road_1", resource.Value);
 						continue;
 					}
-					if (!ResourceList.IsNeedShow(s.Key))
+					if (!ResourceList.IsNeedShow(resource.Key))
 					{
-						AddProgress(s.Key.name, s.Value);
+						AddProgress(resource.Key.name, resource.Value);
 						continue;
 					}
 
 					// Shown resources map to "ach_" + name without "_res", e.g. "wood_res" becomes
 					// "ach_wood".
-					stringBuilder.Clear().Append("ach_").Append(s.Key.name).Replace("_res", "");
-					AddProgress(stringBuilder.ToString(), s.Value);
+					stringBuilder.Clear().Append("ach_").Append(resource.Key.name).Replace("_res", "");
+					AddProgress(stringBuilder.ToString(), resource.Value);
 				}
 			}
 		}
@@ -199,28 +199,27 @@ namespace game
 		{
 			// Without a pop-up panel in the scene nothing is checked, and progress stays in the
 			// level counters until SaveResults.
-			bool noHaveAchievmentPanel = achievmentPanel == null;
-			if (noHaveAchievmentPanel)
+			if (achievmentPanel == null)
 				return;
 			if (Achievments == null)
 				return;
 			for (int i = 0; i < Achievments.Count; i++)
 			{
-				Achievment awm = Achievments[i];
-				if (_name != awm.Need)
+				Achievment achievment = Achievments[i];
+				if (_name != achievment.Need)
 					continue;
 
 				// Progress is the level counter plus the saved total, e.g. 30 saved + 25 this
 				// level meets a need of 50.
 				int levelResources = level_awards[_name];
 				int bigProfileResources = ProfileManager.GetProperty(_name);
-				if (awm.isComplete)
+				if (achievment.isComplete)
 					continue;
-				if (awm.NeedCount > levelResources + bigProfileResources)
+				if (achievment.NeedCount > levelResources + bigProfileResources)
 					continue;
 
-				awm.isComplete = true;
-				Achievments[i] = awm;
+				achievment.isComplete = true;
+				Achievments[i] = achievment;
 
 				// The combined total is saved at once and the level counter is cleared, so
 				// SaveResults does not add it again.
@@ -229,7 +228,7 @@ namespace game
 
 				level_awards[_name] = 0;
 
-				ShowPanel(awm, achievmentPanel);
+				ShowPanel(achievment, achievmentPanel);
 			}
 		}
 

@@ -44,9 +44,9 @@ namespace game
 
 
             Vector3 endPosition = startPos + new Vector3(0f, 1f);
-            for (float _scale = 0; _scale <= 1f; _scale += Time.deltaTime)
+            for (float _progress = 0; _progress <= 1f; _progress += Time.deltaTime)
             {
-                tr.position = Vector3.Lerp(startPos, endPosition, _scale);
+                tr.position = Vector3.Lerp(startPos, endPosition, _progress);
                 yield return null;
             }
             Destroy(gameObject);

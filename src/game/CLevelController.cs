@@ -343,17 +343,17 @@ namespace game
 			// together.
 			CLevelTiming.Instance.StopTimer();
 
-			foreach (InteractableObject LevelObjects in LevelObjectsList)
+			foreach (InteractableObject levelObject in LevelObjectsList)
 			{
 				// CancelInteraction is called three times in a row on each object.
-				LevelObjects.workerController.CancelInteraction();
-				LevelObjects.workerController.CancelInteraction();
-				LevelObjects.workerController.CancelInteraction();
-				LevelObjects.StopAllCoroutines();
+				levelObject.workerController.CancelInteraction();
+				levelObject.workerController.CancelInteraction();
+				levelObject.workerController.CancelInteraction();
+				levelObject.StopAllCoroutines();
 
 				// Colliders are turned off so the player can no longer click level objects after
 				// completion.
-				LevelObjects.GetComponent<Collider2D>().enabled = false;
+				levelObject.GetComponent<Collider2D>().enabled = false;
 			}
 
 			float WaitTime = 3.0f;
@@ -493,11 +493,11 @@ namespace game
 			panel.Open();
 
 			var yes_button = panel.transform.Find("yes_button");
-			var cb = yes_button.GetComponent<Button>().onClick;
+			var onClick = yes_button.GetComponent<Button>().onClick;
 			// Old listeners are removed so repeated opens do not stack several scene changes on
 			// one click.
-			cb.RemoveAllListeners();
-			cb.AddListener(() => MoveToScene(scene_name));
+			onClick.RemoveAllListeners();
+			onClick.AddListener(() => MoveToScene(scene_name));
 		}
 
 		public void ShowScrollPanel(Sprite sprite)
@@ -518,10 +518,10 @@ namespace game
 
 		public void ShowDanger(Point dangerPoint)
 		{
-			InteractableObject _interactableObject = dangerPoint.objects.Find(obj => obj.DangerWeight > 0);
+			InteractableObject interactableObject = dangerPoint.objects.Find(obj => obj.DangerWeight > 0);
 
-			if (_interactableObject)
-				_interactableObject.StartAlarm();
+			if (interactableObject)
+				interactableObject.StartAlarm();
 		}
 
 		public void MoveToScene(string button_name)

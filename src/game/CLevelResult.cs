@@ -70,10 +70,10 @@ namespace game
 
 			for(int i=0;i<StarsCount;i++)
 			{
-				var b = i < medal;
-				medals.GetChild(i).gameObject.SetActive(b);
+				var isEarned = i < medal;
+				medals.GetChild(i).gameObject.SetActive(isEarned);
 				// Earned stars appear one second apart; unearned ones are hidden with no wait.
-				yield return new WaitForSecondsRealtime(b? 1f: 0f);
+				yield return new WaitForSecondsRealtime(isEarned? 1f: 0f);
 			}
 			if(owlHolder)
 			{

@@ -35,7 +35,7 @@ namespace game
                 return;
             }
             objectives = CLevelConfig.Objectives.Value;
-            ResourceList sheldResources = objects.Select((InteractableObject o) => o.GetComponent<StateController>())
+            ResourceList statesIncome = objects.Select((InteractableObject o) => o.GetComponent<StateController>())
                 .SelectMany((StateController c) => c.GetStates)
                 .Select((State s) => s.Incom.Resources)
                 .Aggregate(ResourceList.EmptyResourceList.Copy(), (ResourceList sum, ResourceList r) => sum.AddResourceList(r));
@@ -55,7 +55,7 @@ namespace game
                     }
                     else
                     {
-                        objective.needCount = sheldResources[objective.inventoryName];
+                        objective.needCount = statesIncome[objective.inventoryName];
                     }
                 }
                 objective.currentCount = objective.needCount;
@@ -65,14 +65,14 @@ namespace game
             CLevelController.Instance.OnResourceCountChange.AddListener(UpdateReadyInfo);
             for (int k = 0; k < objectives.Count; k++)
             {
-                Objective objective2 = objectives[k];
-                objective2.ready = objective2.currentCount <= 0;
+                Objective objective = objectives[k];
+                objective.ready = objective.currentCount <= 0;
                 // inventoryName is tested as a bool, so a goal counts inventory when that is set
                 // and placed objects otherwise.
-                int objectCount = ((!objective2.inventoryName) ? CLevelController.Instance.GetObjectCount(objective2.objectName, objective2.objectStage) : CLevelController.Instance.GetInventoryObjectCount(objective2.inventoryName));
-                objective2.currentCount = objective2.needCount - objectCount;
-                objective2.ready = objective2.currentCount <= 0;
-                if (objective2.ready)
+                int objectCount = ((!objective.inventoryName) ? CLevelController.Instance.GetObjectCount(objective.objectName, objective.objectStage) : CLevelController.Instance.GetInventoryObjectCount(objective.inventoryName));
+                objective.currentCount = objective.needCount - objectCount;
+                objective.ready = objective.currentCount <= 0;
+                if (objective.ready)
                 {
                     CompleteObjective(k);
                 }

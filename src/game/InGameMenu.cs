@@ -15,9 +15,9 @@ namespace game
             Transform confirm_panel = transform.Find("all").Find("simple_panel");
             confirm_panel.Find("title").GetComponent<Text>().text = TextReplaceController.GetTextByKey(scene_name + "_title");
             confirm_panel.GetComponent<Panel>().Open();
-            Button.ButtonClickedEvent btn = confirm_panel.Find("yes_button").GetComponent<Button>().onClick;
-            btn.RemoveAllListeners();
-            btn.AddListener(() => MoveToScene(scene_name));
+            Button.ButtonClickedEvent onClick = confirm_panel.Find("yes_button").GetComponent<Button>().onClick;
+            onClick.RemoveAllListeners();
+            onClick.AddListener(() => MoveToScene(scene_name));
         }
 
         /// <summary>

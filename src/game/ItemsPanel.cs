@@ -39,16 +39,16 @@ namespace game
         {
             foreach (var group in groupsAndNames)
             {
-                var transform = this.transform.Find(group.Key);
-                if (transform != null)
+                var groupTransform = transform.Find(group.Key);
+                if (groupTransform != null)
                 {
-                    group.Value.AddRange(transform.GetComponentsInChildren<Image>());
+                    group.Value.AddRange(groupTransform.GetComponentsInChildren<Image>());
                 }
             }
-            var _transform = transform.Find("Tip");
+            var tipTransform = transform.Find("Tip");
             // A child named "Tip" is required; without it this throws.
-            Tip = _transform.gameObject;
-            TipTexts.AddRange(_transform.GetComponentsInChildren<Text>());
+            Tip = tipTransform.gameObject;
+            TipTexts.AddRange(tipTransform.GetComponentsInChildren<Text>());
             // Hides the tip at start and also calls PanelOnMouseExit once.
             OnMouseExit();
             if (groupsAndNames.Count > 0)
