@@ -57,7 +57,7 @@ namespace game
             int buttonIndex = 0;
             bubbleInfos = _infos;
             bubbleRectTransform.position = new Vector3(_infos[0].position.x, bubbleInfos[0].position.y, -10);
-            SetButtonsPosition((Vector3)bubbleRectTransform.anchoredPosition);
+            SetButtonsPosition(bubbleRectTransform.anchoredPosition);
             foreach (var b in GetComponentsInChildren<Button>())
             {
                 // Copied so each lambda captures its own index rather than the shared counter.
@@ -158,7 +158,7 @@ namespace game
         /// </summary>
         public void HidePanel()
         {
-            bubbleRectTransform.position = new Vector3(-20, -20, 100); ;
+            bubbleRectTransform.position = new Vector3(-20, -20, 100);
         }
     }
 }

@@ -186,7 +186,7 @@ namespace game
         void ShowBubble()
         {
             bubbleRectTransform.position = new Vector3(bubbleInfo.position.x, bubbleInfo.position.y, -25f);
-            var pos = (Vector2)bubbleRectTransform.anchoredPosition;
+            var pos = bubbleRectTransform.anchoredPosition;
 
             var border = (bubble.transform.parent.GetComponent<RectTransform>().sizeDelta) / 2;
             // When the top would pass the parent's edge less a 55-unit margin, the bubble opens

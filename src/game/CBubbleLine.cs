@@ -28,12 +28,11 @@ namespace game
         public virtual bool FillBubbleLine(Sprite sprite, string text, bool isChangeColor, bool isChoice, int index)
         {
             gameObject.SetActive(!string.IsNullOrEmpty(text));
-            var i = index;
-            Texts[i].text = TextReplaceController.GetTextByKey(text);
-            TextReplaceController.SetTextParametr(Texts[i]);
+            Texts[index].text = TextReplaceController.GetTextByKey(text);
+            TextReplaceController.SetTextParametr(Texts[index]);
 
-            Images[i].sprite = sprite;
-            Images[i].gameObject.SetActive(sprite);
+            Images[index].sprite = sprite;
+            Images[index].gameObject.SetActive(sprite);
 
             return gameObject.activeSelf;
         }

@@ -20,12 +20,11 @@ namespace game
         {
             for (int i = 0; i < cheatsResources.Length; i++)
             {
-                var s = cheatsResources[i];
 				// Keys 1..9 follow the array order, so only the first nine sprites get a key; each
 				// press adds 50.
 				if(Input.GetKeyUp(KeyCode.Alpha1 + i))
                 {
-                    addCheatRes.AddResource(s, 50);
+                    addCheatRes.AddResource(cheatsResources[i], 50);
                 }
             }
             if (!addCheatRes.IsEmpty())

@@ -225,10 +225,9 @@ namespace game
 
 				if (interactableObject.transform.parent)
 				{
-					CHero hero;
 					// The sibling at index 0 under the same parent is taken as the hero for this
 					// building.
-					hero = interactableObject.transform.parent.GetChild(0).GetComponent<CHero>();
+					CHero hero = interactableObject.transform.parent.GetChild(0).GetComponent<CHero>();
 					if (hero)
 					{
 						HeroesList[hero.hero_type].Add(interactableObject); // добавление объекта для оживления по его типу	
@@ -360,8 +359,7 @@ namespace game
 			// пометка, что уровень завершен
 			is_level_complete = true;
 
-			CTutorialControl tutorial;
-			tutorial = FindObjectOfType<CTutorialControl>();
+			CTutorialControl tutorial = FindObjectOfType<CTutorialControl>();
 			if (tutorial)
 			{
 				tutorial.gameObject.SetActive(false);
@@ -528,29 +526,27 @@ namespace game
 		{
 			// Always written before leaving, so the scene after a cartoon defaults to the map.
 			ProfileManager.SetString("AfterCartooneScene", "MapScene");
+			if (button_name == "continue_button")
 			{
-				if (button_name == "continue_button")
+				// An empty next_cartoon means go straight to the map.
+				if (CLevelConfig.Instance.next_cartoon != "")
 				{
-					// An empty next_cartoon means go straight to the map.
-					if (CLevelConfig.Instance.next_cartoon != "")
-					{
-						SceneManager.Instance.MoveToScene(CLevelConfig.Instance.next_cartoon);
-					}
-					else
-					{
-						SceneManager.Instance.MoveToScene("MapScene");
-					}
+					SceneManager.Instance.MoveToScene(CLevelConfig.Instance.next_cartoon);
 				}
 				else
 				{
-					if (button_name == "Restart")
-					{
-						SceneManager.Instance.RestartScene();
-					}
-					else
-					{
-						SceneManager.Instance.MoveToScene(button_name);
-					}
+					SceneManager.Instance.MoveToScene("MapScene");
+				}
+			}
+			else
+			{
+				if (button_name == "Restart")
+				{
+					SceneManager.Instance.RestartScene();
+				}
+				else
+				{
+					SceneManager.Instance.MoveToScene(button_name);
 				}
 			}
 		}

@@ -41,15 +41,12 @@ namespace game
             // At least one medal is always awarded and stored.
             if (_medal <= 0) _medal = 1;
 
+			var level_key = $"level{levelNumber }_medal";
+			var old_medal = ProfileManager.GetProperty(level_key);
+			// The stored medal only ever rises; a worse replay keeps the old best.
+			if(_medal > old_medal)
 			{
-				var level_key = $"level{levelNumber }_medal";
-				var old_medal = ProfileManager.GetProperty(level_key);
-				var min_medal = _medal;
-				// The stored medal only ever rises; a worse replay keeps the old best.
-				if(min_medal > old_medal)
-				{
-					ProfileManager.SetProperty(level_key, min_medal);
-				}
+				ProfileManager.SetProperty(level_key, _medal);
 			}
 
             ProfileManager.SaveProfile();

@@ -35,10 +35,10 @@ namespace game
                 return;
             }
             objectives = CLevelConfig.Objectives.Value;
-            ResourceList statesIncome = objects.Select((InteractableObject o) => o.GetComponent<StateController>())
-                .SelectMany((StateController c) => c.GetStates)
-                .Select((State s) => s.Incom.Resources)
-                .Aggregate(ResourceList.EmptyResourceList.Copy(), (ResourceList sum, ResourceList r) => sum.AddResourceList(r));
+            ResourceList statesIncome = objects.Select(o => o.GetComponent<StateController>())
+                .SelectMany(c => c.GetStates)
+                .Select(s => s.Incom.Resources)
+                .Aggregate(ResourceList.EmptyResourceList.Copy(), (sum, r) => sum.AddResourceList(r));
             for (int k = 0; k < objectives.Count; k++)
             {
                 Objective objective = objectives[k];
@@ -51,7 +51,7 @@ namespace game
                 {
                     if (objective.objectName != "")
                     {
-                        objective.needCount = objects.Where((InteractableObject o) => o.Name == objective.objectName).Count();
+                        objective.needCount = objects.Where(o => o.Name == objective.objectName).Count();
                     }
                     else
                     {
@@ -182,12 +182,12 @@ namespace game
             {
                 objectives_text[i].transform.GetChild(0).gameObject.SetActive(true);
             }
-            if ((bool)TaskReady)
+            if (TaskReady)
             {
                 SoundManager.StartSound(this, audioSource, TaskReady);
             }
             // Every later completion call fires this again once all goals are ready.
-            if (objectives.Count((Objective obj) => obj.ready) >= objectives.Count)
+            if (objectives.Count(obj => obj.ready) >= objectives.Count)
             {
                 CLevelController.Instance.SetLevelComplete();
             }

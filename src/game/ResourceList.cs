@@ -15,7 +15,7 @@ namespace game
 			get => (!key || !ContainsKey(key)) ? 0 : base[key];
 			// Writing always goes to the base dictionary, so assigning a key that is not present
 			// adds it.
-			set => (base[key]) = value;
+			set => base[key] = value;
 		}
 
 		/// <summary>
@@ -192,52 +192,42 @@ namespace game
 
 		public static ResourceList operator +(ResourceList r1, ResourceList r2)
 		{
-			{
-				ResourceList r = r1.Copy();
-				r.AddResourceList(r2);
-				return r;
-			}
+			ResourceList r = r1.Copy();
+			r.AddResourceList(r2);
+			return r;
 		}
 
 		public static ResourceList operator -(ResourceList r1, ResourceList r2)
 		{
-			{
-				ResourceList r = r1.Copy();
-				r.RemResourceList(r2);
-				return r;
-			}
+			ResourceList r = r1.Copy();
+			r.RemResourceList(r2);
+			return r;
 		}
 
 		public static ResourceList operator *(ResourceList r1, ResourceList r2)
 		{
-			{
-				ResourceList r = r1.Copy();
-				// Keys absent from r2 become 0; keys only in r2 do not appear in the result.
-				foreach (Sprite key in r1.Keys)
-					if (r2.ContainsKey(key)) r[key] *= r2[key];
-					else r[key] = 0;
-				return r;
-			}
+			ResourceList r = r1.Copy();
+			// Keys absent from r2 become 0; keys only in r2 do not appear in the result.
+			foreach (Sprite key in r1.Keys)
+				if (r2.ContainsKey(key)) r[key] *= r2[key];
+				else r[key] = 0;
+			return r;
 		}
 
 		public static ResourceList operator *(ResourceList r1, int mul)
 		{
-			{
-				ResourceList r = r1.Copy();
-				foreach (Sprite key in r1.Keys) r[key] *= mul;
-				return r;
-			}
+			ResourceList r = r1.Copy();
+			foreach (Sprite key in r1.Keys) r[key] *= mul;
+			return r;
 		}
 
 		public static ResourceList operator /(ResourceList r1, int div)
 		{
-			{
-				ResourceList r = r1.Copy();
-				// Integer division truncates toward zero, e.g. 7 / 2 gives 3 and -7 / 2 gives -3;
-				// div of 0 throws.
-				foreach (Sprite key in r1.Keys) r[key] /= div;
-				return r;
-			}
+			ResourceList r = r1.Copy();
+			// Integer division truncates toward zero, e.g. 7 / 2 gives 3 and -7 / 2 gives -3;
+			// div of 0 throws.
+			foreach (Sprite key in r1.Keys) r[key] /= div;
+			return r;
 		}
 
 		public static bool isBase(Sprite key)
