@@ -117,7 +117,7 @@ namespace game
 			// Clamping keeps rounding error from pushing the cosine outside [-1, 1], where Acos
 			// would give NaN.
 			float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-			return Mathf.Acos(dot) * 57.29578f;
+			return Mathf.Acos(dot) * Mathf.Rad2Deg;
 		}
 
 		// Знаковый угол между векторами
