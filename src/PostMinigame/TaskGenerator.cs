@@ -9,13 +9,13 @@ namespace PostMinigame
     {
         private List<Box> _boxes;
         private Task _currentTask;
-        private Action _onAllTaskCompite;
+        private Action _onEachTaskCompite;
         private SpriteRenderer[] _taskRenderers;
         private Transform _taskRenderersHolder;
 
-        public void Activate(IEnumerable<Box> boxes, Transform taskRenderersHolder, Action onAllTaskCompite)
+        public void Activate(IEnumerable<Box> boxes, Transform taskRenderersHolder, Action onEachTaskCompite)
         {
-            _onAllTaskCompite = onAllTaskCompite;
+            _onEachTaskCompite = onEachTaskCompite;
             _taskRenderersHolder = taskRenderersHolder;
             _taskRenderers = new SpriteRenderer[] 
             {
@@ -54,7 +54,7 @@ namespace PostMinigame
             if(isTaskCompite)
             {
                 // Each completed task adds a single score point.
-                _onAllTaskCompite();
+                _onEachTaskCompite();
                 _taskRenderersHolder.gameObject.SetActive(false);
                 // Clearing the task makes further pairs fail until the next visitor asks.
                 _currentTask = default;
