@@ -1,4 +1,6 @@
-using System; using System.Collections; using UnityEngine;
+using System.Collections;
+using UnityEngine;
+
 namespace BangGame
 {
     public class ShootingTarget : ReturningTarget
