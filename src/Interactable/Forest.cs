@@ -96,7 +96,7 @@ namespace Interactable
             if (tree)
             {
                 tree.GetComponent<WorkerController>().CancelInteraction();
-                TreeCount += 1; ;
+                TreeCount += 1;
             }
         }
 

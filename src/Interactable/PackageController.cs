@@ -30,7 +30,7 @@ namespace Interactable
         /// </summary>
         static IEnumerable<Sprite> GetAllPackeges()
         {
-            Regex regex = new Regex("^\\d+p_res$"); ;
+            Regex regex = new Regex("^\\d+p_res$");
             return GetAllStates().SelectMany(sp => sp).SelectMany(s => s.Price.Resources)
                 .Where(res => regex.IsMatch(res.Key.name))
                 .SelectMany(res => Enumerable.Repeat<Sprite>(res.Key, res.Value));

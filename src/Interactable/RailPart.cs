@@ -170,7 +170,7 @@ namespace Interactable
                 // The vertical offset is projected onto z by the plane angle, so sloped straights
                 // come out longer than their flat 2D span.
                 delta.z = delta.y * CommonIncludes.PlaneAngle;
-                length = (delta).magnitude;
+                length = delta.magnitude;
             }
             Transform t = transform.Find("image");
             Bushes = t.Find("Bushes").gameObject;

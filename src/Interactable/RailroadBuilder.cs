@@ -37,8 +37,8 @@ namespace Interactable
         {
             // Adding 7 and wrapping by 8 turns one step the other way. For example, E_LEFT (0)
             // becomes E_LEFT_DOWN (7).
-            Direction result = (Direction)(((int)d) + 7);
-            if ((((int)result)) > 7)
+            Direction result = (Direction)((int)d + 7);
+            if ((int)result > 7)
                 result = (Direction)((int)result - 8);
             return result;
         }

@@ -233,7 +233,7 @@ namespace Interactable
         Quaternion GetRotation(LerpConfig config, RailroadBuilder.Direction nextDirection, int inc)
         {
             if (config.clip == null)
-                return Quaternion.Euler(0, RailroadBuilder.GetAngle(nextDirection) - 90 * inc, 0);;
+                return Quaternion.Euler(0, RailroadBuilder.GetAngle(nextDirection) - 90 * inc, 0);
 
             // Derives heading from the sampled clip rotation, mirrored and flipped to match the
             // same quadrant as the position.
