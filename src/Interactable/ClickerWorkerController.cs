@@ -60,7 +60,7 @@ namespace Interactable
             ClickCount++;
 
             // WorkTime + 1 clicks complete a cycle, e.g. WorkTime 4 needs 5 clicks.
-            var val = ((float)ClickCount) / (self.CurrentState.WorkTime + 1f);
+            var val = ClickCount / (self.CurrentState.WorkTime + 1f);
 
             if (val >= 1f)
             {

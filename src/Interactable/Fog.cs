@@ -26,8 +26,8 @@ namespace Interactable
         public override void OnStartObject()
         {
             self = GetComponentInParent<InteractableObject>();
-            self.OnBubbleInfoUpdate.AddListener(new UnityEngine.Events.UnityAction<BubbleInfo>(BubbleInfoAdd));
-            self.OnStateChange.AddListener(new UnityEngine.Events.UnityAction<EventInfo>(OnObjectStagesComplete));
+            self.OnBubbleInfoUpdate.AddListener(BubbleInfoAdd);
+            self.OnStateChange.AddListener(OnObjectStagesComplete);
         }
 
         protected void Start()

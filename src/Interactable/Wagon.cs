@@ -167,8 +167,6 @@ namespace Interactable
                 return res;
             }
 
-            res = new Vector3();
-
             // Negative t plays the curve clip backwards and anchors it at the end point instead of
             // the start.
             if (config.t < 0)
