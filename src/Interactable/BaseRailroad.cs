@@ -67,21 +67,21 @@ namespace Interactable
 
         public ResourseType GetResourseTypes()
         {
-            ResourseType s = ResourseType.Empty;
-            int k = 0;
+            ResourseType types = ResourseType.Empty;
+            int stationCount = 0;
             foreach (RailStation rs in FindObjectsOfType<RailStation>())
             {
                 if (FindNiarestPointIndex(rs.transform.position, path) >= 0)
                 {
                     if (rs.GetResourseType() > 0)
-                        ++k;
-                    s |= rs.GetResourseType();
+                        ++stationCount;
+                    types |= rs.GetResourseType();
                 }
             }
             // The station count is packed above bit 24 (16777216 = 2^24), with type flags below.
             // For example, two stations give 2 << 24 OR'd with their flags.
-            s = (ResourseType)((int)s | 16777216 * k);
-            return s;
+            types = (ResourseType)((int)types | 16777216 * stationCount);
+            return types;
         }
 
         public int GetNextAchievableStation(int startIndex)

@@ -86,11 +86,11 @@ namespace Interactable
             if (!info.isAllTrue)
                 return;
 
-            var isTrue = IsNextWorkerCanCame(true);
+            var canCome = IsNextWorkerCanCame(true);
 
-            info.isAllTrue &= isTrue;
+            info.isAllTrue &= canCome;
 
-            if(!isTrue)
+            if(!canCome)
                 OnObjectUnreachable();
         }
 
@@ -113,14 +113,14 @@ namespace Interactable
                 return false;
 
             var worker = self.CurrentState.RequiredWorkers[CallWorkerCount];
-            var res = CUnitController.Instance.HeroCanCame(worker.workerType, self.PlacePos, isAlarm);
+            var canCome = CUnitController.Instance.HeroCanCame(worker.workerType, self.PlacePos, isAlarm);
 
-            if (!res)
+            if (!canCome)
             {
                CLevelController.Instance.Bubble.BadClickSound();
             }
 
-            return res;
+            return canCome;
         }
 
         public void StartWorking()
@@ -253,14 +253,14 @@ namespace Interactable
             var pos = Camera.main.ScreenToWorldPoint(Input.mousePosition).x - Collider2D.bounds.min.x;
             // Each slot is 0.5 units wide from the collider's left edge; clicking a filled slot
             // dismisses a worker, otherwise a worker is requested.
-            int testIndex = Mathf.FloorToInt(pos / 0.5f);
+            int slotIndex = Mathf.FloorToInt(pos / 0.5f);
 
-            if (testIndex >= MaxWorkerCount)
+            if (slotIndex >= MaxWorkerCount)
             {
                 return;
             }
 
-            if (ArrivedWorkersCount > testIndex)
+            if (ArrivedWorkersCount > slotIndex)
             {
                 CancelInteraction();
             }

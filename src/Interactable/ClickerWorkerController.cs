@@ -60,20 +60,20 @@ namespace Interactable
             ClickCount++;
 
             // WorkTime + 1 clicks complete a cycle, e.g. WorkTime 4 needs 5 clicks.
-            var val = ClickCount / (self.CurrentState.WorkTime + 1f);
+            var progress = ClickCount / (self.CurrentState.WorkTime + 1f);
 
-            if (val >= 1f)
+            if (progress >= 1f)
             {
-                val = 1f;
+                progress = 1f;
                 ClickCount = 0;
                 self.OnBubbleInfoUpdate.RemoveListener(BlockBubble);
             }
 
-            self.OnStateProgress.Invoke(new EventInfo() { f = val });
+            self.OnStateProgress.Invoke(new EventInfo() { f = progress });
             
             PlayClickFX();
 
-            if (val >= 1f)
+            if (progress >= 1f)
             {
                 TryStartTimeWork();
             }

@@ -44,14 +44,14 @@ namespace Interactable
                 if (child == noSaveObject)
                     continue;
 
-                InteractionController interactableObject = child.GetComponent<InteractionController>();
-                if (interactableObject != null)
+                InteractionController interactionController = child.GetComponent<InteractionController>();
+                if (interactionController != null)
                 {
                     // Initialised before its disabled flag is read, so the saved value reflects
                     // the started state.
-                    interactableObject.OnStartObject();
-                    savedObjectsStates.Add(interactableObject.IsInteractionDisabled);
-                    interactionControllers.Add(interactableObject);
+                    interactionController.OnStartObject();
+                    savedObjectsStates.Add(interactionController.IsInteractionDisabled);
+                    interactionControllers.Add(interactionController);
                 }
             }
         }
@@ -77,19 +77,19 @@ namespace Interactable
             Debug.Log("objects deactivated");
         }
 
-        public void SetActiveResourceGivers(bool flag)
+        public void SetActiveResourceGivers(bool isActive)
         {
             // Turning resource givers back on without an earlier switch-off does nothing, because
             // no states were recorded.
-            if (flag && generatorsWasActive.Count == 0)
+            if (isActive && generatorsWasActive.Count == 0)
                 return;
-            if (!flag)
+            if (!isActive)
                 generatorsWasActive.Clear();
 
             BuildingWorkerController[] controllers = GetComponentsInChildren<BuildingWorkerController>(true);
             for (int i = 0; i < controllers.Length; ++i)
             {
-                if (flag)
+                if (isActive)
                 {
                     // Relies on GetComponentsInChildren returning the same controllers in the same
                     // order as when the states were recorded.
@@ -106,7 +106,7 @@ namespace Interactable
                     // Records whether the controller was active before it is hidden, so
                     // re-enabling restores only those controllers.
                     generatorsWasActive.Add(controllers[i].isActiveAndEnabled);
-                    controllers[i].gameObject.SetActive(flag);
+                    controllers[i].gameObject.SetActive(isActive);
                 }
             }
         }

@@ -15,15 +15,15 @@ namespace Interactable
         void OnBuild()
         {
             StateController stateController = transform.parent.GetChild(0).GetComponentsInChildren<StateController>()[1];
-            var cs = stateController.CurrentState.Incom;
+            var stateIncom = stateController.CurrentState.Incom;
 
             // Resources times -2 with negatives removed keeps twice each negative entry as a
             // positive amount; adding that flips costs to gains, so -3 becomes +3.
-            var plus = cs.Resources * -2;
+            var plus = stateIncom.Resources * -2;
             plus.RemoveNegativeValues();
-            cs.Resources += plus;
-            // Incom is written back because cs is a copy of it that was changed.
-            stateController.CurrentState.Incom = cs;
+            stateIncom.Resources += plus;
+            // Incom is written back because stateIncom is a copy of it that was changed.
+            stateController.CurrentState.Incom = stateIncom;
         }
     }
 }

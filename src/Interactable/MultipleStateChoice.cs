@@ -63,9 +63,9 @@ namespace Interactable
             int minPrice = 10000000;
             foreach (var state in Cases)
             {
-                int v = state.Price.Resources.GetFirstValue();
-                if (v < minPrice)
-                    minPrice = v;
+                int price = state.Price.Resources.GetFirstValue();
+                if (price < minPrice)
+                    minPrice = price;
             }
 
             return minPrice;

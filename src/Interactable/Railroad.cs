@@ -16,8 +16,8 @@ namespace Interactable
         public void OnLevelStart(RailObject[] railObjects)
         {
             DefaultRailObject = GetComponentInChildren<RailObject>();
-            Transform prh = transform.Find("PartsHolder");
-            path.AddRange(prh.GetComponentsInChildren<RailPart>());
+            Transform partsHolder = transform.Find("PartsHolder");
+            path.AddRange(partsHolder.GetComponentsInChildren<RailPart>());
             for (int j = 0; j < path.Count; j++)
             {
                 // Every part first gets the default object, which placed objects then replace when
@@ -51,12 +51,12 @@ namespace Interactable
                     }
                 }
             }
-            ResourseType s = ResourseType.Empty;
+            ResourseType stationTypes = ResourseType.Empty;
             foreach (RailStation rs in FindObjectsOfType<RailStation>())
             {
                 if (FindNiarestPointIndex(rs.transform.position, path) >= 0)
                 {
-                    s |= rs.GetResourseType();
+                    stationTypes |= rs.GetResourseType();
                 }
             }
             GetComponentInChildren<SubRailroad>()?.OnLevelStart(path);

@@ -76,9 +76,9 @@ namespace Interactable
 
         private void StartResourseGeneretor()
         {
-            var BWC = Home.transform.Find("resourse_generator")?.GetComponent<BuildingWorkerController>();
-            BWC.gameObject.SetActive(true);
-            BWC.StartWorking();
+            var generator = Home.transform.Find("resourse_generator")?.GetComponent<BuildingWorkerController>();
+            generator.gameObject.SetActive(true);
+            generator.StartWorking();
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Interactable
         [SerializeField]
         private float DstFromStart = 0;
 
-        GameObject go;
+        GameObject clipSampler;
         struct LerpConfig
         {
             public float x;
@@ -56,7 +56,7 @@ namespace Interactable
             }
 
             
-            go = new GameObject("trainGo");
+            clipSampler = new GameObject("trainGo");
             // Length is scaled to world units once, so later changes to scale are not reflected.
             Lengh *= transform.lossyScale.x;
         }
@@ -172,8 +172,8 @@ namespace Interactable
             if (config.t < 0)
                 v = 1 - v;
 
-            config.clip.SampleAnimation(go, v);
-            res = go.transform.localPosition * transform.lossyScale.x;
+            config.clip.SampleAnimation(clipSampler, v);
+            res = clipSampler.transform.localPosition * transform.lossyScale.x;
             res.Scale(new Vector3(config.x, config.y, 0));
 
             if (config.t < 0f)
@@ -235,7 +235,7 @@ namespace Interactable
 
             // Derives heading from the sampled clip rotation, mirrored and flipped to match the
             // same quadrant as the position.
-            var angle = go.transform.localRotation.eulerAngles.y;
+            var angle = clipSampler.transform.localRotation.eulerAngles.y;
 
             if (config.y < 0)
                 angle = 180 - angle;

@@ -55,19 +55,19 @@ namespace Interactable
         /// </summary>
         internal virtual void AddBubbleInfo(BubbleInfo info) {
             if (self.CurrentState == null) return;
-            ResourceList res = new ResourceList();
+            ResourceList needWorkers = new ResourceList();
             ResourceList needWorkersDeficit = new ResourceList();
 
             foreach (var group in self.CurrentState.RequiredWorkers.GroupBy(w => w.workerType, 
-                (t, w_s) => new { type = t, count = w_s.Count() })) {
+                (workerType, workers) => new { type = workerType, count = workers.Count() })) {
                 int HeroesPresent = CUnitController.Instance.HeroesCounts(group.type);
                 Sprite sprite = CLevelController.Instance.Bubble.PeopleTypeToSprite[(int)group.type];
                 if (group.count > HeroesPresent) {
                     needWorkersDeficit.Add(sprite, group.count - HeroesPresent);
                 }
-                res.Add(sprite, Math.Min(group.count, HeroesPresent));
+                needWorkers.Add(sprite, Math.Min(group.count, HeroesPresent));
             }
-            info.needWorkers = res;
+            info.needWorkers = needWorkers;
             info.needWorkersDeficit = needWorkersDeficit;
         }
 
@@ -126,9 +126,9 @@ namespace Interactable
             {
                 needWokrs.Add(worker.workerType);
             }
-            var res = game.CUnitController.Instance.HeroesCanCame(needWokrs, self.PlacePos, isAlarm);
-            if (!res) game.CLevelController.Instance.Bubble.BadClickSound();
-            return res;
+            var canCome = game.CUnitController.Instance.HeroesCanCame(needWokrs, self.PlacePos, isAlarm);
+            if (!canCome) game.CLevelController.Instance.Bubble.BadClickSound();
+            return canCome;
         }
 
         protected void OnObjectUnreachable()
