@@ -64,7 +64,7 @@ namespace Interactable
         /// </summary>
         public void Click()
         {
-            var freeTreeCount = 0;
+            var busyTreeCount = 0;
             foreach (var tree in Trees)
             {
                 if (tree.CurrentState.StateName != ActiveStateName)
@@ -72,8 +72,8 @@ namespace Interactable
 
                 if (tree.IsWorkTarget || tree.IsWorkInProgress)
                 {
-                    freeTreeCount++;
-                    if (freeTreeCount < 3)
+                    busyTreeCount++;
+                    if (busyTreeCount < 3)
                         continue;
                     else return;
                 }

@@ -108,12 +108,12 @@ namespace Interactable
                 // stopTime; e.g. 4 s of travel with stopTime 10 waits 6 s more.
                 yield return MoveToStation(isTeleportToStart ? railroad.GetPathEndIndex() : 0, railroad, !isTeleportToStart);
 
-                var startedTime = Time.time - freeTime;
+                var travelTime = Time.time - freeTime;
 
 
                 MainWagonAnimator.LoadUnLoad();
-                if (startedTime < stopTime)
-                    yield return new WaitForSeconds(stopTime - startedTime);
+                if (travelTime < stopTime)
+                    yield return new WaitForSeconds(stopTime - travelTime);
 
                 TeleportTo(0);
 
