@@ -37,7 +37,7 @@ namespace Interactable
             InitChild();
             // Clamped just below 1 so a full progress value keeps the last frame instead of
             // wrapping past the end of the state.
-            _animator.Play(currentState, progressLayer, Mathf.Clamp(info.f, 0f, 1f - 1e-7f));
+            _animator.Play(currentState, progressLayer, Mathf.Clamp(info.progress, 0f, 1f - 1e-7f));
             Childs.ForEach(c => c.StateProgress(info));
         }
 

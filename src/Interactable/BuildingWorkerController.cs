@@ -205,14 +205,14 @@ namespace Interactable
             // takes about 5 s of worked time.
             for (float t = 0; t < 1f; t += Time.deltaTime / workTime)
             {
-                self.OnStateProgress.Invoke(new EventInfo() { f = t });
+                self.OnStateProgress.Invoke(new EventInfo() { progress = t });
                 yield return null;
 
                 while (ArrivedWorkersCount <= 0)
                     yield return null;
             }
 
-            self.OnStateProgress.Invoke(new EventInfo() { f = 1f });
+            self.OnStateProgress.Invoke(new EventInfo() { progress = 1f });
 
             // Starting at -1 the count never reaches zero, so cycles are unlimited; a positive
             // value ends the building after that many cycles.

@@ -69,7 +69,7 @@ namespace Interactable
                 self.OnBubbleInfoUpdate.RemoveListener(BlockBubble);
             }
 
-            self.OnStateProgress.Invoke(new EventInfo() { f = progress });
+            self.OnStateProgress.Invoke(new EventInfo() { progress = progress });
             
             PlayClickFX();
 

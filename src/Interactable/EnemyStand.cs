@@ -59,7 +59,7 @@ namespace Interactable
         internal void OnStateProgress(EventInfo info)
         {
             // Progress value zero starts the fight.
-            if (info.f == 0)
+            if (info.progress == 0)
             {
                 var hero = Self.CurrentState.RequiredWorkers[0].Worker;
                 // When this object has no worker in its first slot, the worker is taken from the

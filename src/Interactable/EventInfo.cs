@@ -8,11 +8,11 @@ namespace Interactable
         /// <summary>
         /// Progress of the current state, 0 to 1.
         /// </summary>
-        public float f;
+        public float progress;
         /// <summary>
         /// Step of the state index on a state change, 1 by default.
         /// </summary>
-        public int i;
+        public int step;
         public bool isAllTrue;
     }
 }

@@ -22,7 +22,7 @@ namespace Interactable
             self = GetComponent<InteractableObject>();
             self.OnBubbleInfoUpdate.AddListener(OnBubbleInfoUpdate);
 
-            targetObject.OnStateProgress.AddListener((i) => progres = i.f);
+            targetObject.OnStateProgress.AddListener((i) => progres = i.progress);
         }
 
         private void OnBubbleInfoUpdate(BubbleInfo info)

@@ -32,7 +32,7 @@ namespace Interactable
 
         internal virtual void StateProgress(EventInfo info)
         {
-            Progress = info.f;
+            Progress = info.progress;
             Childs.ForEach(c => c.StateProgress(info));
         }
 

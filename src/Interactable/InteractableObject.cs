@@ -138,24 +138,24 @@ namespace Interactable
 
         public void StageProgress(float progress)
         {
-            OnStateProgress.Invoke(new EventInfo { f = progress });
+            OnStateProgress.Invoke(new EventInfo { progress = progress });
         }
 
         private void OnProgress(EventInfo info)
         {
             State state = CurrentState;
             if (state == null) return;
-            state.interaction.StartInteraction.Invoke(info.f);
-            if (info.f >= 1f) EndState(state);
+            state.interaction.StartInteraction.Invoke(info.progress);
+            if (info.progress >= 1f) EndState(state);
         }
 
         private void EndState(State state)
         {
-            var info = new EventInfo { f = 1f, i = 1 };
+            var info = new EventInfo { progress = 1f, step = 1 };
             BeforStateChange.Invoke(info);
             state.interaction.EndInteraction.Invoke();
             CLevelController.Instance.AddHiddenResources(state.Incom.Resources);
-            if (stateController.NextState(info.i))
+            if (stateController.NextState(info.step))
                 OnObjectStagesComplete.Invoke(info);
             OnStateChange.Invoke(info);
             CLevelController.Instance.OnObjectStageChange(this);

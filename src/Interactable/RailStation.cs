@@ -44,7 +44,7 @@ namespace Interactable
 
         private void OnStateProgress(EventInfo info)
         {
-            if (info.f==0)
+            if (info.progress==0)
             {
                 LoadUnLoadTrain();
             }

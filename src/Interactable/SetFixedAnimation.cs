@@ -16,7 +16,7 @@ namespace Interactable
         void Start()
         {
             // Shows the final frame of the progress animation from the start.
-            _animationHitImage.StateProgress(new EventInfo(){f = 1f});
+            _animationHitImage.StateProgress(new EventInfo(){progress = 1f});
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Interactable
             {
                 // Adding the state count to the step index pushes the next state past the list's
                 // end.
-                info.i += self.stateController.GetStates.Count;
+                info.step += self.stateController.GetStates.Count;
                 self.stateController.CycleIndex = -1;
             }
             // Fires only on a later change, after the limit was reached.

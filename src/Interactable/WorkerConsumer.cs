@@ -21,7 +21,7 @@ namespace Interactable
         private void OnStateProgress(EventInfo info)
         {
             // Progress 0 is the start of the work; time-only work has no worker in its slots.
-            if (info.f == 0 && self.CurrentState != null && self.CurrentState.RequiredWorkers.Exists(w => w.Worker != null))
+            if (info.progress == 0 && self.CurrentState != null && self.CurrentState.RequiredWorkers.Exists(w => w.Worker != null))
                 OnWorkerConsume.Invoke();
         }
     }

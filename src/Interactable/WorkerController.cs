@@ -185,7 +185,7 @@ namespace Interactable
             float t = 0f;
             while (t < 1f)
             {
-                self.OnStateProgress.Invoke(new EventInfo { f = t });
+                self.OnStateProgress.Invoke(new EventInfo { progress = t });
                 yield return null;
                 t += Time.deltaTime * workerEffect / self.CurrentState.WorkTime;
             }
@@ -193,7 +193,7 @@ namespace Interactable
             // completion see free workers.
             ResetArrivedWorkers();
             var work = Work;
-            self.OnStateProgress.Invoke(new EventInfo { f = 1 });
+            self.OnStateProgress.Invoke(new EventInfo { progress = 1 });
             // Cleared last so IsWorkInProgress stays true through the final progress event; a job
             // that a listener started meanwhile keeps its own handle.
             if (Work == work)
